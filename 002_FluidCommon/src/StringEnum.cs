@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace Fluid.Common
+{
+  public class StringEnum<T>
+  {
+    private static string[] _all;
+
+    /// <summary>
+    /// Cached on first access. Only fields typed exactly string are kept, and a field holding null
+    /// contributes null.
+    /// </summary>
+    public static string[] All => StringEnum<T>._all ?? (StringEnum<T>._all = ((IEnumerable<FieldInfo>) ((IEnumerable<FieldInfo>) TypeExtension.GetPublicStaticFields(typeof (T))).Where<FieldInfo>((Func<FieldInfo, bool>) (p => p.FieldType == typeof (string)))).Select<FieldInfo, object>((Func<FieldInfo, object>) (f => f.GetValue((object) null))).Cast<string>().ToArray<string>());
+  }
+}

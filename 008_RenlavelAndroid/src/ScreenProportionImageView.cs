@@ -1,0 +1,39 @@
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using Android.Widget;
+
+namespace Renlavel.Android
+{
+	/// <summary>
+	/// Sizes the view to one third of the screen width and keeps the measured aspect ratio.
+	/// </summary>
+	public class ScreenProportionImageView
+		: ImageView
+	{
+		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+		{
+			base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
+			//get screen width and divide by three
+			var layoutWidth = Resources.DisplayMetrics.WidthPixels / 3;
+			//get proportional layout height by dividing current image height and width by the new calculated width
+			var layoutHeight = (int) ((double) layoutWidth / MeasuredWidth * MeasuredHeight);
+			SetMeasuredDimension(layoutWidth, layoutHeight);
+		}
+
+		public ScreenProportionImageView(Context context)
+			: base(context)
+		{
+		}
+
+		public ScreenProportionImageView(Context context, IAttributeSet attrs)
+			: base(context, attrs)
+		{
+		}
+
+		public ScreenProportionImageView(Context context, IAttributeSet attrs, int defStyle)
+			: base(context, attrs, defStyle)
+		{
+		}
+	}
+}

@@ -1,0 +1,84 @@
+using System;
+using Fluid.Common;
+using Cydanor.Media.Models;
+using UriBuilder = Fluid.Common.UriBuilder;
+
+namespace Cydanor.Media.Loading
+{
+    public class ServerInfoProvider : IServerInfoProvider
+    {
+        private readonly ServerInfo _serverInfo;
+        private readonly Platform _platform;
+
+        public bool IsOnline { get; set; }
+
+        public ServerInfoProvider(bool isOnline, ServerInfo serverInfo, Platform platform)
+        {
+            IsOnline = isOnline;
+            _serverInfo = serverInfo;
+            _platform = platform;
+        }
+
+        public Uri LoginUrl
+        {
+            get
+            {
+                var urlBuilder = new UriBuilder(_serverInfo.ApiUrl);
+                AddApiComponents(urlBuilder);
+                urlBuilder.AddPathComponent("Login");
+                urlBuilder.AddPathComponent(_serverInfo.ApiUsername);
+                urlBuilder.AddPathComponent(_serverInfo.ApiPassword);
+                
+                var url = urlBuilder.Build();
+                return url;
+            }
+        }
+
+        public Uri ClientUrl(Guid clientId)
+        {
+            var urlBuilder = new UriBuilder(_serverInfo.ApiUrl);
+            AddApiComponents(urlBuilder);
+            urlBuilder.AddPathComponent("Client");
+            urlBuilder.AddPathComponent(clientId.ToString());
+            AddAppInfoArguments(urlBuilder);
+
+            var url = urlBuilder.Build();
+            return url;
+        }
+
+        public Uri ClientsUrl()
+        {
+            var urlBuilder = new UriBuilder(_serverInfo.ApiUrl);
+            AddApiComponents(urlBuilder);
+            urlBuilder.AddPathComponent("Clients");
+            AddAppInfoArguments(urlBuilder);
+            return urlBuilder.Build();
+        }
+
+        public Uri FileUrl(Guid id, int mediaFormatId)
+        {
+            var urlBuilder = new UriBuilder(_serverInfo.ApiUrl);
+            AddApiComponents(urlBuilder);
+            urlBuilder.AddPathComponent("File");
+            urlBuilder.AddPathComponent(id.ToString());
+            urlBuilder.AddPathComponent(mediaFormatId.ToString());
+
+            var url = urlBuilder.Build();
+            return url;
+        }
+
+        private void AddApiComponents(UriBuilder builder)
+        {
+            builder.AddPathComponent("Api");
+            builder.AddPathComponent("v{0}".Formatted(_serverInfo.ApiVersion));
+        }
+
+        private void AddAppInfoArguments(UriBuilder builder)
+        {
+            if (_platform != null)
+            {
+                builder.AddArgument("platform", _platform.Name);
+            }
+        }
+    }
+}

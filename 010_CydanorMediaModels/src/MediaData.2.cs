@@ -1,0 +1,40 @@
+namespace Cydanor.Media.Models
+{
+    /// <summary>
+    /// Represents a enumeration of resize mode.
+    /// </summary>
+    public enum ResizeMode
+    {
+        /// <summary>
+        /// None.
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// Scales to fill.
+        /// </summary>
+        ScaleToFill = 1,
+        /// <summary>
+        /// Scales to fit.
+        /// </summary>
+        ScaleToFit = 2,
+    }
+
+    /// <summary>
+    /// Represents a enumeration of resize direction.
+    /// </summary>
+    public enum ResizeDirection
+    {
+        /// <summary>
+        /// Both.
+        /// </summary>
+        Both = 0,
+        /// <summary>
+        /// Down Only.
+        /// </summary>
+        DownOnly = 1,
+        /// <summary>
+        /// Up Only.
+        /// </summary>
+        UpOnly = 2,
+    }
+}

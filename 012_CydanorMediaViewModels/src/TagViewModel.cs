@@ -1,0 +1,19 @@
+using Cydanor.Media.Models;
+
+namespace Cydanor.Media.ViewModels
+{
+	/// <summary>
+	/// Exposes a tag node's title.
+	/// </summary>
+	public class TagViewModel : NodeViewModel
+	{
+		public TagViewModel(NodeData node) : base(node)
+		{
+		}
+
+		/// <summary>
+		/// Read on each access, so it follows the current language.
+		/// </summary>
+		public virtual string Title { get { return Node.GetString(TextSemantic.Title); } }
+	}
+}
