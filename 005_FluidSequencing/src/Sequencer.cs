@@ -311,7 +311,7 @@ namespace Fluid.Sequencing
         /// </summary>
         private void TimeOut()
         {
-            var handleNames = _pauseHandles.Select(h => "'" + h + "'").ToDelimitedString();
+            var handleNames = _pauseHandles.Select(h => "'" + h + "'").ToDelimitedString(", ");
 
             foreach (var handle in _pauseHandles.ToList())
             {

@@ -134,8 +134,8 @@ namespace Fluid.Sequencing
 
         public static void DoWaitForever(this ISequencer sequencer)
         {
-            // TimeSpan.MaxValue stands in for an unbounded wait.
-            sequencer.Do(new WaitSequencerTask() { Duration = (Time)TimeSpan.MaxValue });
+            // An infinite delay never completes, so only a skip ends this wait.
+            sequencer.Do(new WaitSequencerTask() { Duration = (Time)System.Threading.Timeout.InfiniteTimeSpan });
         }
 
         /// <summary>

@@ -1,0 +1,7 @@
+namespace Fluid.Common
+{
+    public class Wrapper<T>
+    {
+        public T Value { get; set; }
+    }
+}

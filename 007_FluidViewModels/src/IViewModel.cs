@@ -1,0 +1,8 @@
+using System.ComponentModel;
+
+namespace Fluid.ViewModels
+{
+    public interface IViewModel : INotifyPropertyChanged
+    {
+    }
+}
