@@ -134,7 +134,7 @@ namespace Fluid.Sequencing
 
         public static void DoWaitForever(this ISequencer sequencer)
         {
-            // An infinite delay never completes, so only a skip ends this wait.
+            // An infinite delay never completes, so this task waits for ever.
             sequencer.Do(new WaitSequencerTask() { Duration = (Time)System.Threading.Timeout.InfiniteTimeSpan });
         }
 

@@ -63,7 +63,7 @@ namespace Fluid.ViewModels
                     service.CurrentLanguageChanged -= h;
                 }, delegate(ViewModel s, EventArgs e)
                 {
-                    this.OnCurrentLanguageChanged();
+                    s.OnCurrentLanguageChanged();
                 });
             }
             catch (Exception)

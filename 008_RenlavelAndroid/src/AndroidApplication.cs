@@ -24,9 +24,7 @@ using Renlavel.Android.Constants;
 using Android.Preferences;
 using ZXing.Common;
 using ZXing;
-using Renlavel.Android.Factory;
 using Android.Locations;
-using Renlavel.Android.Utils;
 
 namespace Renlavel.Android
 {

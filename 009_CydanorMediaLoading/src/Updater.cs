@@ -146,6 +146,11 @@ namespace Cydanor.Media.Loading
                 s_log.InfoFormat("Skipping data download because we are in offline mode");
                 return true;
             }
+            if (expirationInterval != null && dataFile.Exists && DateTime.UtcNow - dataFile.LastWriteTimeUtc < expirationInterval.Value)
+            {
+                s_log.InfoFormat("Skipping data download because the local data is younger than {0}", expirationInterval);
+                return true;
+            }
             return false;
         }
     }

@@ -17,6 +17,14 @@ namespace Cydanor.Media.Models
         /// Scales to fit.
         /// </summary>
         ScaleToFit = 2,
+        /// <summary>
+        /// Covers the box and crops the overflow.
+        /// </summary>
+        OutBox = 3,
+        /// <summary>
+        /// Stretches to the box.
+        /// </summary>
+        Fill = 4,
     }
 
     /// <summary>
@@ -36,5 +44,9 @@ namespace Cydanor.Media.Models
         /// Up Only.
         /// </summary>
         UpOnly = 2,
+        /// <summary>
+        /// As the input.
+        /// </summary>
+        Input = 3,
     }
 }

@@ -1,6 +1,5 @@
 using Fluid;
 using Fluid.Common;
-using Fluid.Common.Collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,7 +10,7 @@ namespace Cydanor.Media.Models
         {
             // Adds nothing if the tag is already present, so repeated calls do not create
             // duplicates.
-            if (node.Tags.All(t => t.Id != tagId))
+            if (node.TagRelations.All(r => r.RelatedNodeId != tagId))
             {
                 var relation = new RelationMetadata(node)
                 {
@@ -45,7 +45,7 @@ namespace Cydanor.Media.Models
         {
             // Snapshotted as a list so the removals below do not change the collection while it is
             // being iterated.
-            var existingTagIds = node.Tags.Select(t => t.Id).ToList();
+            var existingTagIds = node.TagRelations.Select(r => r.RelatedNodeId.Value).ToList();
 
             foreach (var tagId in tagIds)
             {

@@ -191,9 +191,8 @@ namespace Cydanor.Media.Provider
         public async Task ClearAsync()
         {
             var directories = await _folder.GetFoldersAsync();
-            // The async lambda becomes async void, so deletions are not awaited and their
-            // exceptions never reach LogFailedToDeleteDirectory.
-            directories.TryForEach(async (d) => await d.DeleteAsync(), LogFailedToDeleteDirectory);
+            // Each deletion is waited for, so a failure reaches LogFailedToDeleteDirectory.
+            directories.TryForEach(d => d.DeleteAsync().Wait(), LogFailedToDeleteDirectory);
         }
 
         private void LogMalformedMediaDirectoryName(DirectoryInfo directory, Exception exception)

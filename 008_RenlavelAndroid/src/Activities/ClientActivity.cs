@@ -30,6 +30,8 @@ namespace Renlavel.Android.Activities
 
         private readonly CircleProgressDialogFragment _progressDialog = new CircleProgressDialogFragment();
 
+        public bool ShouldReconectBeacons { get; set; }
+
         [UsedImplicitly]
         [Splice(Resource.Id.progress)]
         private ProgressBar CircleProgressBar;

@@ -60,7 +60,7 @@ namespace Renlavel.Android.Activities
 			// Example: a ServerUrl ending in a slash, node 42 and language "fr" give ServerUrl
 			// followed by preview/42?language=fr. ServerUrl has to end with a slash for this to
 			// form a valid path.
-			intent.PutExtra(Intent.ExtraText, Constants.Settings.ServerUrl + "preview/" + ViewModel.Node.Id + "?language=" + Localization.Localization.CurrentLanguage.TwoLetterIsoName);
+			intent.PutExtra(Intent.ExtraText, Constants.Settings.ServerUrl + "preview/" + ViewModel.Node.Id + "?language=" + Localization.CurrentLanguage.TwoLetterIsoName);
 
 			return intent;
 		}

@@ -21,7 +21,7 @@ namespace Renlavel.Android.Activities
 
         public ViewPager ViewPager => _viewPager ?? (_viewPager = FindViewById<ViewPager>(Resource.Id.ViewPager));
 
-        public GalleryActivity() : base(Resource.Layout.GalleryActivity, isTranslucentNotActionBar:true) { }
+        public GalleryActivity() : base(Resource.Layout.GalleryActivity) { }
 
         protected override View OnCreateCustomActionBarView() => LayoutInflater.Inflate(Resource.Layout.CustomActionBarWithBackButtonSansText, null);
 

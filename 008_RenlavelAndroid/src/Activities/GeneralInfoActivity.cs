@@ -1,7 +1,6 @@
 using System;
 using Genetics;
 using Genetics.Attributes;
-using Renlavel.Android.Services;
 using Renlavel.Android.ViewModels;
 using Android.App;
 using Android.Graphics;

@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using JetBrains.Annotations;
 using Renlavel.Android.Constants;
-using Renlavel.Android.DataAccess;
 using Renlavel.Android.Fragments;
 using Renlavel.Android.Helpers;
 using Renlavel.Android.Logic;

@@ -12,7 +12,7 @@ namespace Renlavel.Android.Activities
 {
     public class OptionsPreferenceFragment : PreferenceFragmentBase
     {
-        public OptionsPreferenceFragment() : base(Resource.Xml.Preferences) { }
+        public OptionsPreferenceFragment() : base(Resource.Xml.preferences) { }
 
         [Dependency] public ILocalization Localization { get; set; }
 

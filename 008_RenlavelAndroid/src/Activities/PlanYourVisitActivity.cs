@@ -2,7 +2,6 @@ using Android.App;
 using Android.Graphics;
 using Android.Webkit;
 using Android.Widget;
-using dk.renlavel.droid.Model;
 using Renlavel.Android.ViewModels;
 
 namespace Renlavel.Android.Activities

@@ -64,10 +64,10 @@ namespace Renlavel.Android.Activities
                     OkAction = () =>
                     {
                         NavigateToSibling(
-                            previousAction: i =>
+                            alterIndex: i =>
                             {
                                 return i += 1;
-                            });
+                            }, Resource.Animation.animation_fast_fade_in_from_left, Resource.Animation.animation_fast_fade_out_from_left);
                         
                     }
                 }).Show(FragmentManager, "Bonne réponse");

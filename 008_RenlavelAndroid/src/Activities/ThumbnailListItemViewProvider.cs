@@ -81,8 +81,8 @@ namespace Renlavel.Android.Activities
             if (model is DestinationViewModel)
             {
                 imageView.SetImage(listableVM.ListViewThumbnail,
-                    placeHolderDrawableResourceId: Resource.Drawable.destination_thumbnail,
-                    errorDrawableResourceId: Resource.Drawable.destination_thumbnail);
+                    placeholder: Resource.Drawable.destination_thumbnail,
+                    fallbackResource: Resource.Drawable.destination_thumbnail);
             }
             else if (_viewModel.HasYouTubeVideo)
             {
@@ -90,15 +90,15 @@ namespace Renlavel.Android.Activities
                     _viewModel.YouTubeVideoUrl,
                     YouTubeFormat.Small);
                 imageView.SetImage(thumbnailUri,
-                    placeHolderDrawableResourceId: placeHolderDrawableResourceId,
-                    errorDrawableResourceId: placeHolderDrawableResourceId);
+                    placeholder: placeHolderDrawableResourceId,
+                    fallbackResource: placeHolderDrawableResourceId);
             }
             else 
             {
                 imageView.SetImage(
                     listableVM.ListViewThumbnail, 
-                    placeHolderDrawableResourceId: placeHolderDrawableResourceId,
-                    errorDrawableResourceId: placeHolderDrawableResourceId);
+                    placeholder: placeHolderDrawableResourceId,
+                    fallbackResource: placeHolderDrawableResourceId);
             }
         }
 

@@ -48,9 +48,8 @@ namespace Renlavel.Android.Logic
                 var updater = GlobalContainer.GetInstance<Updater>();
                 var models = await updater.UpdateClientListAsync(
                     progress: progress ?? new Progress<UpdateProgressInfo>(),
-                    preferLocal: !hasActiveConnection, 
-                    expirationInterval: expirationInterval,
-                    invalidate: true);
+                    forceSkip: !hasActiveConnection, 
+                    expirationInterval: expirationInterval);
 
                 // Each returned client replaces its counterpart in the root, so views holding the
                 // root see the new data.
@@ -77,10 +76,9 @@ namespace Renlavel.Android.Logic
                 var clients = await updater.UpdateClientAsync(
                     progress: progress ?? new Progress<UpdateProgressInfo>(),
                     clientId: clientId,
-                    ids: null,
+                    requiredModules: null,
                     expirationInterval: expirationInterval,
-                    preferLocal: !hasActiveConnection, 
-                    invalidate: true);
+                    forceSkipDataDownload: !hasActiveConnection);
 
                 // If the result is not a ClientViewModel, null is passed to ReplaceClient and
                 // returned.
@@ -103,9 +101,8 @@ namespace Renlavel.Android.Logic
             {
                 BatchDownloader downloader = GlobalContainer.GetInstance<BatchDownloader>();
                 
-                // preferLocal is always true here, so media that is already stored locally is
-                // reused.
-                return await downloader.DownloadAllMediaForNodeAsync(progress ?? new Progress<UpdateProgressInfo>(), node, ct, preferLocal: true);
+                // loadExistingOnFailure is always true here; media already stored locally are reused.
+                return await downloader.DownloadAllMediaForNodeAsync(progress ?? new Progress<UpdateProgressInfo>(), node, ct, loadExistingOnFailure: true);
             }
             catch (Exception e)
             {

@@ -13,9 +13,7 @@ using Renlavel.Android.Helpers;
 using Renlavel.Android.Parcels;
 using Renlavel.Android.ViewModels;
 using Cydanor.Media.ViewModels;
-using Fluid.Android.FluentTheme;
 using Fluid.Common;
-using Cydanor.Media.Models.Renlavel;
 
 namespace Renlavel.Android.Views
 {

@@ -174,7 +174,7 @@ namespace Renlavel.Android.Views
                 false)
             };
             
-            var payload = new GalleryActivityPayload(position: 0, items: galleryItems);
+            var payload = new GalleryActivityPayload(startIndex: 0, galleryItems: galleryItems);
             InvokeBlockClicked(payload);
         }
     }
