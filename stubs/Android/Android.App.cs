@@ -48,7 +48,6 @@ namespace Android.App
         internal const int ContentId = 0x01020002;
 
         internal int State;
-        private bool _stopped;
         internal FrameLayout Content;
         internal Views.Menu OptionsMenu;
         internal readonly List<FragmentStore> Stores = new List<FragmentStore>();
@@ -59,7 +58,7 @@ namespace Android.App
             Stores.Add(FragmentManager.Store);
         }
 
-        public Intent Intent { get; set; }
+        public Intent Intent { get; private set; }
         public Application Application { get; private set; }
         public ActionBar ActionBar { get; private set; }
         public Window Window { get; } = new Window();
@@ -67,7 +66,6 @@ namespace Android.App
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
         public MenuInflater MenuInflater => new MenuInflater(this);
         public string Title { get; set; }
-        public bool IsFinishing { get; private set; }
 
         internal void Attach(Application application, Intent intent)
         {
@@ -93,18 +91,13 @@ namespace Android.App
 
         public void RunOnUiThread(Action action) => UiThread.Run(action);
 
-        public void Finish()
-        {
-            IsFinishing = true;
-            ActivityStack.Finish(this);
-        }
+        public void Finish() => ActivityStack.Finish(this);
 
         public void Recreate() => ActivityStack.Recreate(this);
         public void OverridePendingTransition(int enterAnim, int exitAnim) { }
         public void InvalidateOptionsMenu() => UiThread.Post(() => { if (State == 3) CreateOptionsMenu(); });
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnRestart() { }
         protected virtual void OnStart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
@@ -136,7 +129,6 @@ namespace Android.App
         {
             if (State != 1) return;
             State = 2;
-            if (_stopped) OnRestart();
             OnStart();
             Dispatch(3);
         }
@@ -162,7 +154,6 @@ namespace Android.App
         {
             if (State != 2) return;
             State = 1;
-            _stopped = true;
             Dispatch(2);
             OnStop();
         }
@@ -357,11 +348,9 @@ namespace Android.App
     internal interface IFragment
     {
         FragmentRecord Record { get; }
-        void OnAttach(Context context);
         void OnCreate(Bundle savedInstanceState);
         View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState);
         void OnActivityCreated(Bundle savedInstanceState);
-        void OnStart();
         void OnResume();
         void OnPause();
         void OnStop();
@@ -380,6 +369,7 @@ namespace Android.App
         public int State;
         public View View;
         public bool Pending;
+        public bool Inflated;
     }
 
     /// <summary>
@@ -429,6 +419,7 @@ namespace Android.App
 
         public void AddInflated(IFragment fragment, int id, ViewGroup parent)
         {
+            fragment.Record.Inflated = true;
             Add(fragment, id, null, parent);
             Move(fragment, Math.Max(State, 2));
         }
@@ -465,7 +456,6 @@ namespace Android.App
                 switch (++r.State)
                 {
                     case 1:
-                        f.OnAttach(r.Host);
                         f.OnCreate(null);
                         break;
                     case 2:
@@ -473,7 +463,6 @@ namespace Android.App
                         f.OnActivityCreated(null);
                         break;
                     case 3:
-                        f.OnStart();
                         (f as DialogFragment)?.Dialog?.Show();
                         break;
                     case 4:
@@ -512,7 +501,7 @@ namespace Android.App
             if (dialogFragment != null) dialogFragment.Dialog.SetContentView(view);
             else if (container != null)
             {
-                if (r.Container != null && r.ContainerId > 0) view.Id = r.ContainerId;
+                if (r.Inflated) view.Id = r.ContainerId;
                 container.AddView(view);
             }
         }
@@ -524,25 +513,18 @@ namespace Android.App
         FragmentRecord IFragment.Record => _record;
 
         public Activity Activity => _record.Host;
-        public Context Context => _record.Host;
-        public View View => _record.View;
-        public Bundle Arguments { get; set; }
-        public bool IsAdded => _record.Store != null;
-        public bool IsVisible => IsAdded && (this is DialogFragment d ? d.Dialog?.IsShowing == true : View != null);
-        public Resources Resources => Activity.Resources;
-        public string GetString(int resId) => Resources.GetString(resId);
+        public bool IsVisible => _record.Store != null && (this is DialogFragment d ? d.Dialog?.IsShowing == true : _record.View != null);
+        public string GetString(int resId) => Activity.Resources.GetString(resId);
 
-        public virtual void OnAttach(Context context) { }
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnActivityCreated(Bundle savedInstanceState) { }
-        public virtual void OnStart() { }
         public virtual void OnResume() { }
         public virtual void OnPause() { }
-        public virtual void OnStop() { }
-        public virtual void OnDestroyView() { }
-        public virtual void OnDestroy() { }
-        public virtual void OnDetach() { }
+        void IFragment.OnStop() { }
+        void IFragment.OnDestroyView() { }
+        void IFragment.OnDestroy() { }
+        void IFragment.OnDetach() { }
     }
 
     public class DialogFragment : Fragment
@@ -568,12 +550,9 @@ namespace Android.App
             manager.Store.Enqueue(() => manager.Store.Add(this, 0, tag, null));
         }
 
-        public void Dismiss() => UiThread.Run(Close);
         public void DismissAllowingStateLoss() => UiThread.Run(Close);
 
-        public virtual void OnCancel(IDialogInterface dialog) { }
-
-        public virtual void OnDismiss(IDialogInterface dialog)
+        internal void OnDismiss()
         {
             if (!_closing) Close();
         }
@@ -634,9 +613,9 @@ namespace Android.App
         }
     }
 
-    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
+    public enum ProgressDialogStyle { Horizontal = 1 }
 
-    public class Dialog : Java.Lang.Object, IDialogInterface
+    public class Dialog : Java.Lang.Object
     {
         internal string TitleText;
         internal bool IsCancelable = true;
@@ -646,11 +625,11 @@ namespace Android.App
         public Dialog(Context context) { Context = context; }
 
         public Context Context { get; }
-        public bool IsShowing { get; private set; }
+        internal bool IsShowing { get; private set; }
 
         public void SetTitle(string title) => TitleText = title;
         public void SetCancelable(bool flag) => IsCancelable = flag;
-        public void SetContentView(View view) => ContentView = view;
+        internal void SetContentView(View view) => ContentView = view;
 
         public void Show() => UiThread.Run(() =>
         {
@@ -663,13 +642,7 @@ namespace Android.App
         {
             if (!IsShowing) return;
             Drop();
-            Owner?.OnDismiss(this);
-        });
-
-        public void Cancel() => UiThread.Run(() =>
-        {
-            Owner?.OnCancel(this);
-            Dismiss();
+            Owner?.OnDismiss();
         });
 
         /// <summary>Gone with its activity: no callbacks.</summary>
@@ -706,7 +679,6 @@ namespace Android.App
 
             public Builder SetTitle(string title) { _dialog.SetTitle(title); return this; }
             public Builder SetMessage(string message) { _dialog.SetMessage(message); return this; }
-            public Builder SetCancelable(bool cancelable) { _dialog.SetCancelable(cancelable); return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, text, handler);
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, text, handler);
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, text, handler);

@@ -17,7 +17,7 @@ namespace Android.Content.Res
     {
         internal Resources(Configuration configuration) { Configuration = configuration; }
 
-        public Configuration Configuration { get; private set; }
+        public Configuration Configuration { get; }
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
 
         public string GetString(int id) => (string)ResourceTable.Value(id, "string", Configuration.Locale.Language);
@@ -25,8 +25,6 @@ namespace Android.Content.Res
         public string GetText(int id) => GetString(id);
         public int GetInteger(int id) => int.Parse((string)ResourceTable.Value(id, "integer", Configuration.Locale.Language), CultureInfo.InvariantCulture);
         internal int GetColorValue(int id) => ResourceTable.ParseColor((string)ResourceTable.Value(id, "color", Configuration.Locale.Language));
-
-        public void UpdateConfiguration(Configuration config, DisplayMetrics metrics) => Configuration = new Configuration(config);
 
         public class Theme : Java.Lang.Object
         {
@@ -42,9 +40,10 @@ namespace Android.Content.Res
     public class Configuration : Java.Lang.Object
     {
         public Configuration() { }
-        public Configuration(Configuration o) { Locale = o.Locale; }
+        public Configuration(Configuration o) { Locale = o.Locale; SmallestScreenWidthDp = o.SmallestScreenWidthDp; }
 
-        public Java.Util.Locale Locale { get; set; } = new Java.Util.Locale(AndroidHost.DeviceLanguage);
+        public Java.Util.Locale Locale { get; private set; } = new Java.Util.Locale(AndroidHost.DeviceLanguage);
+        public int SmallestScreenWidthDp { get; private set; } = 540;
         public void SetLocale(Java.Util.Locale locale) => Locale = locale;
     }
 

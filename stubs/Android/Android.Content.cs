@@ -1,7 +1,6 @@
 // Stand-in for Android.Content and Android.Content.PM (Mono.Android): contexts, intents, receivers, shared preferences kept as files in the device's data folder.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -133,9 +132,9 @@ namespace Android.Content
         public Intent(Context packageContext, Type type) { Component = type; }
 
         internal Type Component { get; }
-        public string Action { get; set; }
-        public ActivityFlags Flags { get; set; }
-        public string Type { get; private set; }
+        public string Action { get; private set; }
+        internal ActivityFlags Flags { get; private set; }
+        internal string Type { get; private set; }
 
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent SetAction(string action) { Action = action; return this; }
@@ -175,12 +174,6 @@ namespace Android.Content
         public bool Enabled { get; set; }
     }
 
-    public interface IDialogInterface
-    {
-        void Dismiss();
-        void Cancel();
-    }
-
     public enum DialogButtonType { Neutral = -3, Negative = -2, Positive = -1 }
 
     public class DialogClickEventArgs : EventArgs
@@ -194,9 +187,6 @@ namespace Android.Content
         bool Contains(string key);
         string GetString(string key, string defValue);
         bool GetBoolean(string key, bool defValue);
-        int GetInt(string key, int defValue);
-        long GetLong(string key, long defValue);
-        float GetFloat(string key, float defValue);
         ISharedPreferencesEditor Edit();
     }
 
@@ -204,11 +194,6 @@ namespace Android.Content
     {
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor PutLong(string key, long value);
-        ISharedPreferencesEditor PutFloat(string key, float value);
-        ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
         bool Commit();
         void Apply();
     }
@@ -227,15 +212,8 @@ namespace Android.Content
             foreach (var e in XDocument.Load(path).Root.Elements())
             {
                 var key = (string)e.Attribute("name");
-                var v = (string)e.Attribute("value");
-                switch (e.Name.LocalName)
-                {
-                    case "string": _map[key] = e.Value; break;
-                    case "boolean": _map[key] = bool.Parse(v); break;
-                    case "int": _map[key] = int.Parse(v, CultureInfo.InvariantCulture); break;
-                    case "long": _map[key] = long.Parse(v, CultureInfo.InvariantCulture); break;
-                    case "float": _map[key] = float.Parse(v, CultureInfo.InvariantCulture); break;
-                }
+                if (e.Name.LocalName == "string") _map[key] = e.Value;
+                else if (e.Name.LocalName == "boolean") _map[key] = (string)e.Attribute("value") == "true";
             }
         }
 
@@ -256,9 +234,6 @@ namespace Android.Content
         public bool Contains(string key) { lock (_map) return _map.ContainsKey(key); }
         public string GetString(string key, string defValue) => Read(key, defValue);
         public bool GetBoolean(string key, bool defValue) => Read(key, defValue);
-        public int GetInt(string key, int defValue) => Read(key, defValue);
-        public long GetLong(string key, long defValue) => Read(key, defValue);
-        public float GetFloat(string key, float defValue) => Read(key, defValue);
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
         private void Save()
@@ -268,14 +243,11 @@ namespace Android.Content
             {
                 root = new XElement("map", _map.Select(p => p.Value is string s
                     ? new XElement("string", new XAttribute("name", p.Key), s)
-                    : new XElement(TypeName(p.Value), new XAttribute("name", p.Key),
-                        new XAttribute("value", p.Value is bool b ? (b ? "true" : "false") : Convert.ToString(p.Value, CultureInfo.InvariantCulture)))));
+                    : new XElement("boolean", new XAttribute("name", p.Key), new XAttribute("value", (bool)p.Value ? "true" : "false"))));
             }
             Directory.CreateDirectory(Path.GetDirectoryName(_path));
-            lock (this) new XDocument(root).Save(_path);
+            lock (this) File.WriteAllText(_path, "<?xml version='1.0' encoding='utf-8' standalone='yes' ?>\n" + root);
         }
-
-        private static string TypeName(object v) => v is bool ? "boolean" : v is int ? "int" : v is long ? "long" : "float";
 
         private sealed class Editor : Java.Lang.Object, ISharedPreferencesEditor
         {
@@ -284,16 +256,14 @@ namespace Android.Content
 
             public Editor(SharedPreferencesImpl owner) { _owner = owner; }
 
-            private ISharedPreferencesEditor Edit(Action<Dictionary<string, object>> edit) { _edits.Add(edit); return this; }
-            private ISharedPreferencesEditor Put(string key, object value) => Edit(m => { if (value == null) m.Remove(key); else m[key] = value; });
+            private ISharedPreferencesEditor Put(string key, object value)
+            {
+                _edits.Add(m => { if (value == null) m.Remove(key); else m[key] = value; });
+                return this;
+            }
 
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
-            public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-            public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
-            public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
-            public ISharedPreferencesEditor Remove(string key) => Edit(m => m.Remove(key));
-            public ISharedPreferencesEditor Clear() => Edit(m => m.Clear());
 
             public bool Commit()
             {

@@ -10,7 +10,6 @@ namespace Android.Net
         private Uri(string text) { _text = text; }
 
         public static Uri Parse(string uriString) => new Uri(uriString);
-        public static Uri FromFile(Java.IO.File file) => new Uri(new System.Uri(file.AbsolutePath).AbsoluteUri);
 
         public string Scheme => System.Uri.TryCreate(_text, System.UriKind.Absolute, out var u) ? u.Scheme : null;
         public string Path => System.Uri.TryCreate(_text, System.UriKind.Absolute, out var u) ? (u.IsFile ? u.LocalPath : u.AbsolutePath) : _text;
@@ -18,7 +17,7 @@ namespace Android.Net
         public override string ToString() => _text;
     }
 
-    public enum ConnectivityType { Mobile = 0, Wifi = 1 }
+    public enum ConnectivityType { Wifi = 1 }
 
     public class NetworkInfo : Java.Lang.Object
     {

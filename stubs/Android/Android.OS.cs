@@ -1,4 +1,4 @@
-// Stand-in for Android.OS and Android.Manifest (Mono.Android): bundles, parcels, build version, permission names.
+// Stand-in for Android.OS and Android.Manifest (Mono.Android): bundles, parcels, permission names.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,11 +31,7 @@ namespace Android.OS
         private readonly List<object> _values = new List<object>();
         private int _position;
 
-        public static Parcel Obtain() => new Parcel();
-
-        public int DataPosition() => _position;
-        public void SetDataPosition(int pos) => _position = pos;
-        public void Recycle() { _values.Clear(); _position = 0; }
+        private Parcel() { }
 
         public void WriteInt(int val) => _values.Add(val);
         public int ReadInt() => (int)_values[_position++];
@@ -44,28 +40,12 @@ namespace Android.OS
     }
 
     [Flags]
-    public enum ParcelableWriteFlags { None = 0, ReturnValue = 1 }
+    public enum ParcelableWriteFlags { }
 
     public interface IParcelable
     {
         int DescribeContents();
         void WriteToParcel(Parcel dest, ParcelableWriteFlags flags);
-    }
-
-    public interface IParcelableCreator
-    {
-        Java.Lang.Object CreateFromParcel(Parcel source);
-        Java.Lang.Object[] NewArray(int size);
-    }
-
-    public enum BuildVersionCodes { Lollipop = 21, M = 23, N = 24, O = 26, P = 28 }
-
-    public static class Build
-    {
-        public static class VERSION
-        {
-            public static BuildVersionCodes SdkInt => BuildVersionCodes.P;
-        }
     }
 }
 

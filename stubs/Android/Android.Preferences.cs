@@ -74,7 +74,7 @@ namespace Android.Preferences
         internal TextView Row;
 
         public string Key { get; }
-        public string Title { get; set; }
+        public string Title { get; }
 
         public string Summary
         {
@@ -90,14 +90,14 @@ namespace Android.Preferences
 
         internal void Refresh()
         {
-            if (Row != null) Row.Text = $"{Title}: {ValueText}" + (Summary == null ? "" : " (" + Summary + ")");
+            if (Row != null) Row.Text = $"{Title?.TrimEnd(':')}: {ValueText}" + (Summary == null ? "" : " (" + Summary + ")");
         }
 
         /// <summary>As a user's choice: the listeners are asked, then the value is kept unless one refused it.</summary>
         internal void Change(string value)
         {
             var newValue = Parse(value);
-            var args = new PreferenceChangeEventArgs(true, this, newValue);
+            var args = new PreferenceChangeEventArgs(true, newValue);
             PreferenceChange?.Invoke(this, args);
             if (!args.Handled) return;
             var editor = Prefs.Edit();
@@ -121,15 +121,13 @@ namespace Android.Preferences
 
         public class PreferenceChangeEventArgs : EventArgs
         {
-            public PreferenceChangeEventArgs(bool handled, Preference preference, Java.Lang.Object newValue)
+            public PreferenceChangeEventArgs(bool handled, Java.Lang.Object newValue)
             {
                 Handled = handled;
-                Preference = preference;
                 NewValue = newValue;
             }
 
             public bool Handled { get; set; }
-            public Preference Preference { get; }
             public Java.Lang.Object NewValue { get; }
         }
     }

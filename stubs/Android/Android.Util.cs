@@ -1,5 +1,4 @@
 // Stand-in for Android.Util and Android.Text (Mono.Android): attribute sets, logcat, display metrics, spanned text from HTML.
-using System;
 using System.Net;
 using System.Text.RegularExpressions;
 using Android.App;
@@ -25,12 +24,16 @@ namespace Android.Util
         public static int Wtf(string tag, string msg) => Write("F", tag, msg);
     }
 
-    /// <summary>A 1080x1920 phone at density 2.</summary>
+    public class LruCache : Java.Lang.Object
+    {
+        public LruCache(int maxSize) { }
+    }
+
+    /// <summary>A 1080 pixels wide phone at density 2.</summary>
     public class DisplayMetrics : Java.Lang.Object
     {
-        public float Density { get; set; } = 2f;
-        public int WidthPixels { get; set; } = 1080;
-        public int HeightPixels { get; set; } = 1920;
+        public float Density => 2f;
+        public int WidthPixels => 1080;
     }
 }
 
@@ -38,13 +41,11 @@ namespace Android.Text
 {
     public interface ISpanned : Java.Lang.ICharSequence { }
 
-    public enum FromHtmlOptions { ModeLegacy = 0, ModeCompact = 63 }
+    public enum FromHtmlOptions { ModeLegacy = 0 }
 
     /// <summary>Html.FromHtml keeps the text of the markup: breaks and paragraphs become new lines, entities are decoded.</summary>
     public static class Html
     {
-        public static ISpanned FromHtml(string source) => FromHtml(source, FromHtmlOptions.ModeLegacy);
-
         public static ISpanned FromHtml(string source, FromHtmlOptions flags)
         {
             var text = Regex.Replace(source ?? "", @"\s+", " ");

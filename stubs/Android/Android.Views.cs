@@ -77,7 +77,6 @@ namespace Android.Views
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
         public IViewParent Parent { get; internal set; }
         public int Width => 0;
-        public int Height => 0;
         public int PaddingLeft => 0;
         public int PaddingRight => 0;
         public int MeasuredWidth { get; private set; }
@@ -126,12 +125,11 @@ namespace Android.Views
 
         public class TouchEventArgs : EventArgs
         {
-            public bool Handled { get; set; }
             public MotionEvent Event { get; }
         }
     }
 
-    public enum MeasureSpecMode { Unspecified = 0, Exactly = 0x40000000, AtMost = unchecked((int)0x80000000) }
+    public enum MeasureSpecMode { Unspecified = 0, AtMost = unchecked((int)0x80000000) }
 
     public abstract class ViewGroup : View, IViewParent
     {
@@ -196,12 +194,7 @@ namespace Android.Views
         {
             public MarginLayoutParams(int width, int height) : base(width, height) { }
 
-            public int LeftMargin { get; set; }
-            public int TopMargin { get; set; }
-            public int RightMargin { get; set; }
-            public int BottomMargin { get; set; }
-
-            public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
+            public void SetMargins(int left, int top, int right, int bottom) { }
         }
     }
 
@@ -253,11 +246,13 @@ namespace Android.Views
 
         public Context Context { get; }
 
+        public static LayoutInflater From(Context context) => (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
+
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            var element = XDocument.Load(ResourceTable.File(resource, "layout"), LoadOptions.SetLineInfo).Root;
+            var element = XDocument.Load(ResourceTable.File(resource, "layout"), LoadOptions.SetLineInfo | LoadOptions.SetBaseUri).Root;
             if (element.Name.LocalName == "merge")
             {
                 AddChildren(element, root);
@@ -327,7 +322,7 @@ namespace Android.Views
         }
 
         private static Exception Error(XElement element, string message)
-            => new InvalidOperationException($"Layout {element.BaseUri} line #{((IXmlLineInfo)element).LineNumber}: {message}");
+            => new InvalidOperationException($"Layout {element.BaseUri} line #{((System.Xml.IXmlLineInfo)element).LineNumber}: {message}");
 
         /// <summary>
         /// A layout name to its type: a short name from the Android view namespaces, or a full name
@@ -385,7 +380,6 @@ namespace Android.Views
         public string Title { get; set; }
         public int Order { get; set; }
         public ActionProvider ActionProvider { get; set; }
-        public override string ToString() => Title;
     }
 
     internal sealed class Menu : Java.Lang.Object, IMenu

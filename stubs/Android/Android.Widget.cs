@@ -1,7 +1,6 @@
 // Stand-in for Android.Widget and Android.Webkit (Mono.Android): widgets keep text, image source, progress and rows; lists ask their adapters for rows.
 using System;
 using System.Collections.Generic;
-using Android.App;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -23,16 +22,18 @@ namespace Android.Widget
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
-            public LayoutParams(int width, int height, GravityFlags gravity) : base(width, height) { Gravity = gravity; }
-
-            public GravityFlags Gravity { get; set; }
+            public LayoutParams(int width, int height, GravityFlags gravity) : base(width, height) { }
         }
     }
+
+    public enum Orientation { Vertical = 1 }
 
     public class LinearLayout : ViewGroup
     {
         public LinearLayout(Context context) : base(context) { }
         public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+        public Orientation Orientation { get; set; }
 
         internal override ViewGroup.LayoutParams NewLayoutParams(int width, int height) => new LayoutParams(width, height);
 
@@ -95,7 +96,6 @@ namespace Android.Widget
     public class RadioButton : Button
     {
         public RadioButton(Context context) : base(context) { }
-        public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ImageView : View
@@ -123,6 +123,7 @@ namespace Android.Widget
     {
         private int _progress;
 
+        public ProgressBar(Context context) : base(context) { }
         public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public int Max { get; set; } = 100;
@@ -150,13 +151,12 @@ namespace Android.Widget
 
         public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
 
-        internal override void OnProgress(int value, bool fromUser) => ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, value, fromUser));
+        internal override void OnProgress(int value, bool fromUser) => ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(value, fromUser));
 
         public class ProgressChangedEventArgs : EventArgs
         {
-            public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser) { SeekBar = seekBar; Progress = progress; FromUser = fromUser; }
+            public ProgressChangedEventArgs(int progress, bool fromUser) { Progress = progress; FromUser = fromUser; }
 
-            public SeekBar SeekBar { get; }
             public int Progress { get; }
             public bool FromUser { get; }
         }
@@ -246,12 +246,23 @@ namespace Android.Widget
         }
     }
 
+    /// <summary>Plays nothing; keeps the video it was given.</summary>
+    public class VideoView : View
+    {
+        public VideoView(Context context) : base(context) { }
+
+        internal string Source { get; private set; }
+        internal bool Playing { get; private set; }
+
+        public void SetVideoURI(Net.Uri uri) => Source = uri?.ToString();
+        public void Start() => Playing = true;
+    }
+
     public class ShareActionProvider : ActionProvider
     {
         public ShareActionProvider(Context context) : base(context) { }
 
-        internal Intent ShareIntent { get; private set; }
-        public void SetShareIntent(Intent shareIntent) => ShareIntent = shareIntent;
+        public void SetShareIntent(Intent shareIntent) { }
     }
 }
 
@@ -265,6 +276,7 @@ namespace Android.Webkit
         /// <summary>The HTML last loaded.</summary>
         internal string Html { get; private set; }
 
+        public void LoadUrl(string url) => Html = $"<a href=\"{url}\">{url}</a>";
         public void LoadData(string data, string mimeType, string encoding) => Html = data;
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Html = data;
         public void Destroy() => Html = null;

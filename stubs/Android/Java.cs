@@ -34,6 +34,13 @@ namespace Java.Lang
 
     public interface ICharSequence { }
 
+    public sealed class Runtime : Object
+    {
+        private Runtime() { }
+        public static Runtime GetRuntime() => new Runtime();
+        public long MaxMemory() => 256L * 1024 * 1024;
+    }
+
     public class IllegalStateException : Exception
     {
         public IllegalStateException(string message) : base(message) { }
@@ -44,10 +51,9 @@ namespace Java.IO
 {
     public class File : Java.Lang.Object
     {
-        public File(string path) { Path = path; }
-        public string Path { get; }
-        public string AbsolutePath => System.IO.Path.GetFullPath(Path);
-        public override string ToString() => Path;
+        private readonly string _path;
+        public File(string path) { _path = path; }
+        public string AbsolutePath => System.IO.Path.GetFullPath(_path);
     }
 }
 
@@ -57,7 +63,6 @@ namespace Java.Util
     {
         public Locale(string language) { Language = language; }
         public string Language { get; }
-        public override string ToString() => Language;
     }
 }
 
@@ -66,14 +71,13 @@ namespace Java.Interop
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class ExportFieldAttribute : Attribute
     {
-        public ExportFieldAttribute(string name) { Name = name; }
-        public string Name { get; }
+        public ExportFieldAttribute(string name) { }
     }
 }
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public enum JniHandleOwnership { DoNotTransfer = 0 }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.Property)]
     public sealed class GeneratedEnumAttribute : Attribute { }

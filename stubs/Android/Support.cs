@@ -34,13 +34,10 @@ namespace Android.Support.V4.App
         public Context Context => _record.Host;
         public Views.View View => _record.View;
         public Bundle Arguments { get; set; }
-        public bool IsAdded => _record.Store != null;
 
-        public virtual void OnAttach(Context context) { }
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnActivityCreated(Bundle savedInstanceState) { }
-        public virtual void OnStart() { }
         public virtual void OnResume() { }
         public virtual void OnPause() { }
         public virtual void OnStop() { }
@@ -171,7 +168,6 @@ namespace Android.Support.V4.View
         private int _current;
         private int _offscreenPageLimit = 1;
 
-        public ViewPager(Context context) : base(context) { }
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public PagerAdapter Adapter
@@ -186,6 +182,9 @@ namespace Android.Support.V4.View
                 Populate();
             }
         }
+
+        /// <summary>The view of the page shown now.</summary>
+        internal Views.View CurrentPage => _pages.TryGetValue(_current, out var page) ? (page as IFragment)?.Record.View ?? page as Views.View : null;
 
         public int CurrentItem
         {
@@ -224,7 +223,6 @@ namespace Android.Support.V4.Widget
 {
     public class NestedScrollView : FrameLayout
     {
-        public NestedScrollView(Context context) : base(context) { }
         public NestedScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }
@@ -236,7 +234,6 @@ namespace Android.Support.V7.Widget
     {
         private Adapter _adapter;
 
-        public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public bool NestedScrollingEnabled { get; set; } = true;
@@ -245,32 +242,21 @@ namespace Android.Support.V7.Widget
 
         public void SetAdapter(Adapter adapter)
         {
-            if (_adapter != null) _adapter.Owner = null;
             _adapter = adapter;
-            if (adapter != null) adapter.Owner = this;
-            Populate();
-        }
-
-        internal void Populate() => UiThread.Run(() =>
-        {
             RemoveAllViews();
             for (var i = 0; i < (_adapter?.ItemCount ?? 0); i++)
             {
-                var holder = _adapter.OnCreateViewHolder(this, _adapter.GetItemViewType(i));
+                var holder = _adapter.OnCreateViewHolder(this, 0);
                 _adapter.OnBindViewHolder(holder, i);
                 AddView(holder.ItemView);
             }
-        });
+        }
 
         public abstract class Adapter : Java.Lang.Object
         {
-            internal RecyclerView Owner;
-
             public abstract int ItemCount { get; }
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
-            public virtual int GetItemViewType(int position) => 0;
-            public void NotifyDataSetChanged() => Owner?.Populate();
         }
 
         public abstract class ViewHolder : Java.Lang.Object

@@ -45,12 +45,6 @@ namespace Android.App
             }
         }
 
-        public static void PostDelayed(Action action, long delayMs)
-        {
-            var timer = default(Timer);
-            timer = new Timer(_ => { timer.Dispose(); Post(action); }, null, Math.Max(0, delayMs), Timeout.Infinite);
-        }
-
         /// <summary>Runs now when on the UI thread, else posts.</summary>
         public static void Run(Action action)
         {
@@ -60,7 +54,7 @@ namespace Android.App
 
         public static void Send(Action action)
         {
-            if (IsCurrent) { action(); return; }
+            if (IsCurrent || s_thread == null) { action(); return; }
             Exception error = null;
             using (var done = new ManualResetEventSlim())
             {

@@ -7,6 +7,8 @@ using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using Fluid.Common;
+using Genetics;
 using Genetics.Attributes;
 using JetBrains.Annotations;
 using Renlavel.Android.Constants;

@@ -4,6 +4,7 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using Genetics;
 using Genetics.Attributes;
 using JetBrains.Annotations;
 using Renlavel.Android.Fragments;

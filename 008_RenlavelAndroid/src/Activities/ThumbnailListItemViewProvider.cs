@@ -7,6 +7,7 @@ using Android.Support.V7.Widget;
 using Renlavel.Android.Extensions;
 using Android.Graphics.Drawables;
 using Cydanor.Media.Models;
+using Color = Android.Graphics.Color;
 using Genetics;
 using Genetics.Attributes;
 using JetBrains.Annotations;

@@ -7,6 +7,8 @@ using Genetics;
 using Genetics.Attributes;
 using JetBrains.Annotations;
 using Cydanor.Media.Models;
+using Cydanor.Media.ViewModels;
+using Color = Android.Graphics.Color;
 using Fluid.Android.Helpers;
 using Renlavel.Android.Extensions;
 using Renlavel.Android.Helpers;
