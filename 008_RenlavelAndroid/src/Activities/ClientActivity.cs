@@ -453,7 +453,7 @@ namespace Renlavel.Android.Activities
                 }
                 else
                 {
-                    StartActivity(typeof(ClientListActivity));
+                    StartActivity<TActivity>(task.Result);
                     ShouldReconectBeacons = false;
                 }
             });

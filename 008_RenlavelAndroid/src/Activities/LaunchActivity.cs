@@ -116,8 +116,9 @@ namespace Renlavel.Android.Activities
 			where T : Cydanor.Media.ViewModels.NodeViewModel
 			where TActivity : LayoutActivity
 		{
-			// On failure the progress bar is left showing and only the error dialog appears.
-			if (task.IsFaulted)
+			// On failure (a fault, or the null that AppLogic's Try* methods return) the progress
+			// bar is left showing and only the error dialog appears.
+			if (task.IsFaulted || task.Result == null)
 			{
 				var alert = new AlertDialogFragment
 				{
@@ -134,7 +135,11 @@ namespace Renlavel.Android.Activities
 				return;
 			}
 
-			RunOnUiThread(() => { if (CircleProgressBar != null) CircleProgressBar.Visibility = ViewStates.Gone; });
+			RunOnUiThread(() =>
+			{
+				if (CircleProgressBar != null) CircleProgressBar.Visibility = ViewStates.Gone;
+				StartActivity<TActivity>(task.Result);
+			});
 		}
 	}
 }

@@ -128,10 +128,8 @@ namespace Renlavel.Android.Activities
                     }
                     catch (Exception e)
                     {
-                        // Passes a default progress info, but ScanError dismisses
-                        // progressInfo.Dialog, so this path throws a NullReferenceException when
-                        // it runs.
-                        ScanError(default, e.Message);
+                        // No progress dialog is open yet on this path, so none is passed.
+                        ScanError(null, e.Message);
                     }
                 });
         }
@@ -186,7 +184,7 @@ namespace Renlavel.Android.Activities
         {
             s_log.Warn(message);
 
-            progressInfo.Dialog.Dismiss();
+            progressInfo?.Dialog.Dismiss();
 
             var alert = new AlertDialogFragment(new AlertDialogItem(
                 GetString(Resource.String.qrScannerErrorTitle),
