@@ -20,6 +20,7 @@ namespace Stubs
         {
             AndroidHost.DataDir = dataDir;
             AndroidHost.Logcat = null;
+            AndroidHost.SetOnline(true);
             if (startServer)
                 Server = new ContentServer(contentDir, new Uri(Settings.ServerUrl).Port, Settings.ApiUsername, Settings.ApiPassword);
         }
@@ -28,6 +29,14 @@ namespace Stubs
         public string Start()
         {
             Server?.Start();
+            return Launch();
+        }
+
+        /// <summary>A new process: the app's static state starts empty.</summary>
+        private string Launch()
+        {
+            AndroidApplication.Container = null;
+            AndroidApplication.BeaconIntroMessageShown = false;
             var launcher = typeof(AndroidApplication).Assembly.GetTypes()
                 .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             typeof(AndroidHost).GetMethod(nameof(AndroidHost.Start)).MakeGenericMethod(typeof(AndroidApplication), launcher).Invoke(null, null);
@@ -59,7 +68,7 @@ namespace Stubs
                 case "wait": System.Threading.Thread.Sleep(Int(1)); done = true; break;
                 case "offline": AndroidHost.SetOnline(false); Server?.Stop(); done = true; break;
                 case "online": Server?.Start(); AndroidHost.SetOnline(true); done = true; break;
-                case "restart": AndroidHost.Kill(); return Start();
+                case "restart": AndroidHost.Kill(); return Launch();
                 default: return "unknown command: " + words[0];
             }
             var screen = Settle();
