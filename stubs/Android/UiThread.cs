@@ -12,6 +12,7 @@ namespace Android.App
         private static readonly Queue<Action> Queue = new Queue<Action>();
         private static Thread s_thread;
         private static bool s_busy;
+        private static int s_hostThreadsAtWork;
 
         public static bool IsCurrent => Thread.CurrentThread == s_thread;
 
@@ -20,6 +21,7 @@ namespace Android.App
             lock (Gate)
             {
                 if (s_thread != null) return;
+                s_hostThreadsAtWork = PoolThreadsAtWork();
                 s_thread = new Thread(Loop) { IsBackground = true, Name = "main" };
                 s_thread.Start(s_thread);
             }
@@ -91,7 +93,7 @@ namespace Android.App
 
         /// <summary>
         /// True once the queue is empty, the thread is not running anything and no thread-pool work
-        /// is waiting, twice in a row quietMs apart; false when timeoutMs passes first.
+        /// is waiting or running, twice in a row quietMs apart; false when timeoutMs passes first.
         /// </summary>
         public static bool WaitIdle(int quietMs, int timeoutMs)
         {
@@ -110,10 +112,18 @@ namespace Android.App
                 Thread.Sleep(quietMs);
                 lock (Gate)
                 {
-                    if (!s_busy && Queue.Count == 0 && ThreadPool.PendingWorkItemCount == 0) return true;
+                    if (!s_busy && Queue.Count == 0 && ThreadPool.PendingWorkItemCount == 0 && PoolThreadsAtWork() <= s_hostThreadsAtWork) return true;
                 }
                 if (DateTime.UtcNow >= end) return false;
             }
+        }
+
+        /// <summary>Thread-pool threads running work: the app's (a load, a parse) beyond the host's own, counted at start.</summary>
+        private static int PoolThreadsAtWork()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available;
         }
 
         private sealed class UiContext : SynchronizationContext
