@@ -256,6 +256,7 @@ namespace Android.App
         /// <summary>Picks an item of the current activity's options menu by its title.</summary>
         public static bool SelectMenuItem(string title) => Call(() =>
         {
+            if (Dialogs.Count > 0) return false;
             var item = CurrentActivity?.OptionsMenu?.Items.FirstOrDefault(i => string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase));
             return item != null && CurrentActivity.OnOptionsItemSelected(item);
         });
