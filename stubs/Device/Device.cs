@@ -16,19 +16,18 @@ namespace Stubs
     {
         public ContentServer Server { get; }
 
-        public Device(string dataDir, string contentDir = null, bool startServer = true)
+        public Device(string dataDir)
         {
             AndroidHost.DataDir = dataDir;
             AndroidHost.Logcat = null;
             AndroidHost.SetOnline(true);
-            if (startServer)
-                Server = new ContentServer(contentDir, new Uri(Settings.ServerUrl).Port, Settings.ApiUsername, Settings.ApiPassword);
+            Server = new ContentServer(null, new Uri(Settings.ServerUrl).Port, Settings.ApiUsername, Settings.ApiPassword);
         }
 
         /// <summary>Starts the server, then the app: the Application, then the MainLauncher activity.</summary>
         public string Start()
         {
-            Server?.Start();
+            Server.Start();
             return Launch();
         }
 
@@ -66,8 +65,8 @@ namespace Stubs
                 case "seek": done = AndroidHost.FindView(words[1]) is SeekBar bar && AndroidHost.Seek(bar, Int(2)); break;
                 case "pref": done = AndroidHost.SetPreference(words[1], Rest(2)); break;
                 case "wait": System.Threading.Thread.Sleep(Int(1)); done = true; break;
-                case "offline": AndroidHost.SetOnline(false); Server?.Stop(); done = true; break;
-                case "online": Server?.Start(); AndroidHost.SetOnline(true); done = true; break;
+                case "offline": AndroidHost.SetOnline(false); Server.Stop(); done = true; break;
+                case "online": Server.Start(); AndroidHost.SetOnline(true); done = true; break;
                 case "restart": AndroidHost.Kill(); return Launch();
                 default: return "unknown command: " + words[0];
             }
@@ -116,7 +115,7 @@ namespace Stubs
         public void Dispose()
         {
             AndroidHost.Kill();
-            Server?.Stop();
+            Server.Stop();
         }
     }
 }
