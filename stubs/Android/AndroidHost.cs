@@ -170,6 +170,9 @@ namespace Android.App
             lock (GoogleMap.Live) return GoogleMap.Live.Where(m => m.Owner == CurrentActivity).SelectMany(m => m.Markers).ToList();
         });
 
+        /// <summary>A marker's icon: its drawable and the text drawn on it.</summary>
+        public static string PinOf(Marker marker) => marker.Pin;
+
         // ---- input ----
 
         /// <summary>A finger tap on a shown view: the view, or else its nearest clickable parent, takes it if enabled.</summary>

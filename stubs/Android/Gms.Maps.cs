@@ -166,11 +166,11 @@ namespace Android.Gms.Maps.Model
         public MarkerOptions SetPosition(LatLng position) { Position = position; return this; }
     }
 
-    public sealed class BitmapDescriptor : Java.Lang.Object { }
+    public sealed class BitmapDescriptor : Java.Lang.Object { internal string Pin; }
 
     public static class BitmapDescriptorFactory
     {
-        public static BitmapDescriptor FromBitmap(Bitmap image) => new BitmapDescriptor();
+        public static BitmapDescriptor FromBitmap(Bitmap image) => new BitmapDescriptor { Pin = image.Source.Replace("@drawable/", "") + " " + image.Text };
     }
 
     public sealed class Marker : Java.Lang.Object
@@ -183,7 +183,8 @@ namespace Android.Gms.Maps.Model
         public string Snippet { get; set; }
         public LatLng Position { get; }
 
-        public void SetIcon(BitmapDescriptor iconDescriptor) { }
+        internal string Pin;
+        public void SetIcon(BitmapDescriptor iconDescriptor) => Pin = iconDescriptor.Pin;
         public void Remove() => _map.Markers.Remove(this);
     }
 }

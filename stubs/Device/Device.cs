@@ -97,7 +97,7 @@ namespace Stubs
             }
             if (AndroidHost.MenuItems.Count > 0) text.AppendLine("menu: " + string.Join(", ", AndroidHost.MenuItems));
             var markers = AndroidHost.Markers;
-            for (var i = 0; i < markers.Count; i++) text.AppendLine("marker " + i + ": " + markers[i].Title + (markers[i].Snippet == null ? "" : " | " + markers[i].Snippet));
+            for (var i = 0; i < markers.Count; i++) text.AppendLine("marker " + i + (AndroidHost.PinOf(markers[i]) == null ? "" : " [" + AndroidHost.PinOf(markers[i]) + "]") + ": " + markers[i].Title + (markers[i].Snippet == null ? "" : " | " + markers[i].Snippet));
             if (AndroidHost.Scanning) text.AppendLine("camera: scanning for a QR code");
             foreach (var dialog in AndroidHost.Dialogs) text.AppendLine("dialog: " + AndroidHost.Describe(dialog));
             foreach (var error in AndroidHost.Errors) text.AppendLine("error: " + error.GetType().Name + ": " + error.Message);
