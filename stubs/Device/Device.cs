@@ -20,6 +20,7 @@ namespace Stubs
         {
             AndroidHost.DataDir = dataDir;
             AndroidHost.Logcat = null;
+            AndroidHost.SetOnline(true);
             if (startServer)
                 Server = new ContentServer(contentDir, new Uri(Settings.ServerUrl).Port, Settings.ApiUsername, Settings.ApiPassword);
         }
@@ -28,6 +29,9 @@ namespace Stubs
         public string Start()
         {
             Server?.Start();
+            // A new process: the app's statics start empty, so the container is built on this data folder.
+            AndroidApplication.Container = null;
+            AndroidApplication.BeaconIntroMessageShown = false;
             var launcher = typeof(AndroidApplication).Assembly.GetTypes()
                 .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             typeof(AndroidHost).GetMethod(nameof(AndroidHost.Start)).MakeGenericMethod(typeof(AndroidApplication), launcher).Invoke(null, null);
