@@ -47,8 +47,8 @@ namespace Renlavel.Android.Tests
             ToVenueList();
             Run("tap mapButton");
             Assert.StartsWith("== MapActivity", Screen);
-            Assert.Contains("marker 0: Harbour Museum", Screen);
-            Assert.Contains("marker 1: Botanical Garden", Screen);
+            Assert.Contains("marker 0 [ic_pin_article 1]: Harbour Museum", Screen);
+            Assert.Contains("marker 1 [ic_pin_article 2]: Botanical Garden", Screen);
             Run("back", "item 1");
             Assert.StartsWith("== ClientActivity", Screen);
             Assert.Equal(1, Requests("/Client/" + Garden));
