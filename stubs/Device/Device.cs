@@ -28,6 +28,9 @@ namespace Stubs
         public string Start()
         {
             Server?.Start();
+            // A new process: the app's statics start empty, as Android gives them (tests start many devices in one process).
+            AndroidApplication.Container = null;
+            AndroidApplication.BeaconIntroMessageShown = false;
             var launcher = typeof(AndroidApplication).Assembly.GetTypes()
                 .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             typeof(AndroidHost).GetMethod(nameof(AndroidHost.Start)).MakeGenericMethod(typeof(AndroidApplication), launcher).Invoke(null, null);
