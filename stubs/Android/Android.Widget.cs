@@ -260,9 +260,20 @@ namespace Android.Widget
 
     public class ShareActionProvider : ActionProvider
     {
-        public ShareActionProvider(Context context) : base(context) { }
+        private readonly Context _context;
+        private Intent _intent;
 
-        public void SetShareIntent(Intent shareIntent) { }
+        public ShareActionProvider(Context context) : base(context) { _context = context; }
+
+        public void SetShareIntent(Intent shareIntent) => _intent = shareIntent;
+
+        /// <summary>The item was tapped: the system's share sheet opens with the intent's text.</summary>
+        internal bool Share()
+        {
+            if (_intent == null) return false;
+            new App.AlertDialog.Builder(_context).SetTitle("Share with").SetMessage(_intent.GetStringExtra(Intent.ExtraText)).Create().Show();
+            return true;
+        }
     }
 }
 

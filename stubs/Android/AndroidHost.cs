@@ -257,7 +257,7 @@ namespace Android.App
         public static bool SelectMenuItem(string title) => Call(() =>
         {
             var item = CurrentActivity?.OptionsMenu?.Items.FirstOrDefault(i => string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase));
-            return item != null && CurrentActivity.OnOptionsItemSelected(item);
+            return item != null && (CurrentActivity.OnOptionsItemSelected(item) || item.ActionProvider is ShareActionProvider share && share.Share());
         });
 
         /// <summary>An iBeacon advertisement reaches every running BLE scan; returns how many scans got it.</summary>
