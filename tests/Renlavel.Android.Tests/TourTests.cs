@@ -45,8 +45,11 @@ namespace Renlavel.Android.Tests
             Assert.DoesNotContain("Night garden", screen);
             Assert.DoesNotContain("Staff tour", screen);
 
-            Run("tap ScannerImageButton", $"qr http://localhost:5080/qr/{Garden}8000-000000000000/{Garden}8000-000000000004");
-            screen = Run("back");
+            screen = Run("tap ScannerImageButton", $"qr http://localhost:5080/qr/{Garden}8000-000000000000/{Garden}8000-000000000004");
+            // Night garden's main media is a video: a play button over its picture, and a tap plays it.
+            Assert.Contains("#mainMediaPlayImageView", screen);
+            Assert.Contains("VideoView \"playing " + Media(Garden, "04", 37), Run("tap collapsedBlockMainMediaFrame"));
+            screen = Run("back", "back");
             Assert.StartsWith("== TourListActivity", screen);
             Assert.Contains("\"Night garden\"", screen);
             Assert.DoesNotContain("Staff tour", screen);
