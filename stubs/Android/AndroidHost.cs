@@ -261,7 +261,7 @@ namespace Android.App
         {
             if (Dialogs.Count > 0) return false;
             var item = CurrentActivity?.OptionsMenu?.Items.FirstOrDefault(i => string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase));
-            return item != null && CurrentActivity.OnOptionsItemSelected(item);
+            return item != null && (CurrentActivity.OnOptionsItemSelected(item) || item.ActionProvider is ShareActionProvider share && share.Share());
         });
 
         /// <summary>An iBeacon advertisement reaches every running BLE scan; returns how many scans got it.</summary>
