@@ -32,7 +32,7 @@ namespace Renlavel.Android.Tests
             screen = Run("child 1 0");
             Assert.StartsWith("== TourInfoActivity", screen);
             Assert.Contains("MapView #map", screen);
-            Assert.Contains("marker 1: The crane", screen);
+            Assert.Matches(@"marker 1 \[\w+ 2\]: The crane", screen);
             Assert.DoesNotContain("mainMediaImageView", screen);
         }
 
