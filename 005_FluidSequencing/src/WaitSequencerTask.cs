@@ -32,13 +32,15 @@ namespace Fluid.Sequencing
 			// A new event is made on every call, so one instance should not be executed from two
 			// threads at once, since they would share this field.
 			_waitFinishedEvent = new ManualResetEvent(false);
+			// Releasing this handle, as SkipMatching and SkipTo do, ends the wait early.
+			Handle = new Handle(() => _waitFinishedEvent?.Set(), "Wait");
 			// The null-conditional Set covers a delay that finishes after the finally block has
 			// cleared the field.
 			Task.Delay((TimeSpan)Duration).ContinueWith(task => _waitFinishedEvent?.Set());
 			try
 			{
-				// This blocks the calling thread for the whole Duration; it does not use the
-				// synchronization context.
+				// This blocks the calling thread until Duration passes or Handle is released; it does
+				// not use the synchronization context.
 				_waitFinishedEvent.WaitOne();
 			}
 			finally

@@ -45,14 +45,12 @@ namespace Cydanor.Media.Loading
 
 			var index = 0;
 
-			// count totals AvailableFormats, but index advances once per entry of
-			// MediaSemantic.Formats, so the ratio stays exact only when those two lists match in
-			// size.
+			// count totals what index steps through: each media's non-deprecated semantic formats.
 			var count = 0;
 			
 			medias.ForEach(item =>
 			{
-				count += item.AvailableFormats.Count;
+				count += item.MediaSemantic.Formats.Count(f => !(f is DeprecatedMediaFormat));
 			});
 
 		

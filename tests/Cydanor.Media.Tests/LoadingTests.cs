@@ -199,14 +199,20 @@ namespace Cydanor.Media.Tests
             await Assert.ThrowsAsync<HttpRequestException>(() => downloader.DownloadFileAsync(Info().FileUrl(_voice.Id, 1)));
         }
 
-        [Fact]
-        public async Task BatchDownloadFetchesTheSubtreesFormatsForTheDevice()
+        private async Task<NodeViewModel> StartBatch(ClientMediaManagerProvider clients)
         {
             StartServer();
             var info = Info();
             var client = await Updater(info).UpdateClientAsync(new ListProgress(), _client.Id, null);
-            var clients = new ClientMediaManagerProvider(new DirectoryInfo(Path.Combine(_dir.FullName, "medias")));
             Env.MediaImporter = new MediaImporter(info, clients, new FileDownloader(new CookieHttpClientFactory()));
+            return client;
+        }
+
+        [Fact]
+        public async Task BatchDownloadFetchesTheSubtreesFormatsForTheDevice()
+        {
+            var clients = new ClientMediaManagerProvider(new DirectoryInfo(Path.Combine(_dir.FullName, "medias")));
+            var client = await StartBatch(clients);
             var downloader = new BatchDownloader(DeviceType.Compact);
             var progress = new ListProgress();
 
@@ -225,6 +231,19 @@ namespace Cydanor.Media.Tests
             await Assert.ThrowsAsync<OperationCanceledException>(() => downloader.DownloadAllMediaForNodeAsync(cancelling, client, cts.Token));
             Assert.Single(cancelling.Reports);
             Assert.True(manager.MediaExists(_other.Id));
+        }
+
+        [Fact]
+        public async Task BatchDownloadProgressCountsTheFormatsItStepsThrough()
+        {
+            var client = await StartBatch(new ClientMediaManagerProvider(new DirectoryInfo(Path.Combine(_dir.FullName, "medias"))));
+            var progress = new ListProgress();
+
+            // The image steps through eight semantic formats, four of them available; the voice-over one.
+            await new BatchDownloader(DeviceType.Compact).DownloadAllMediaForNodeAsync(progress, client.AllChildren[0], CancellationToken.None);
+
+            Assert.Equal(0, progress.Reports[0].Progress);
+            Assert.Equal(8.0 / 9, progress.Reports.Last().Progress);
         }
     }
 }

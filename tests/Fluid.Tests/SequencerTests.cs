@@ -246,5 +246,17 @@ namespace Fluid.Tests
             gate.Release();
             Expect(s, "k k2");
         }
+
+        [Fact]
+        public void SkipWait_ends_the_running_wait_and_the_next_task_runs()
+        {
+            var s = New();
+            var wait = new WaitSequencerTask { Duration = (Time)TimeSpan.FromSeconds(30) };
+            s.Do(wait);
+            s.Do(L("b"));
+            Assert.True(SpinWait.SpinUntil(() => wait.Handle != null, Long), "the running wait has no handle to end it");
+            s.SkipWait();
+            Expect(s, "b");
+        }
     }
 }
