@@ -239,6 +239,7 @@ namespace Fluid.Sequencing
         /// </summary>
         private async Task ProcessQueue()
         {
+            SequencerTask lastTask = null;
             while (_processing)
             {
                 // If the pause outlasts the time-out, every handle is force-released and
@@ -257,19 +258,36 @@ namespace Fluid.Sequencing
                     if (nextTask == null)
                     {
                         _processing = false;
+                        // The last task is finished too, so it is no longer current.
+                        lastTask = _currentTask;
+                        _currentTask = null;
                         break;
                     }
                 }
 
-                ProcessTask(nextTask);
+                // A failing task is logged and the queue goes on with the next one.
+                try
+                {
+                    ProcessTask(nextTask);
+                }
+                catch (Exception e)
+                {
+                    Log(StringExtension.Formatted("Task '{0}' failed: {1}", nextTask, e), error: true);
+                }
+            }
+            if (lastTask != null)
+            {
+                Log(StringExtension.Formatted("Finished processing task '{0}'", lastTask));
+                RaiseTaskRemoved(lastTask);
+                RaiseTaskCompleted(lastTask);
             }
             RaiseAllTasksCompleted();
             Log("Stopped processing tasks");
         }
 
         /// <summary>
-        /// The previous task is reported finished only when the next starts, so it stays current
-        /// while it is paused.
+        /// The previous task is reported finished only when the next starts (or the queue runs
+        /// empty), so it stays current while it is paused.
         /// </summary>
         private void ProcessTask(SequencerTask nextTask)
         {
@@ -307,19 +325,23 @@ namespace Fluid.Sequencing
         }
 
         /// <summary>
-        /// Called without the lock; copies the handle list because each Release removes from it.
+        /// Takes the lock as Pause and Release do; copies the handle list because each Release
+        /// removes from it.
         /// </summary>
         private void TimeOut()
         {
-            var handleNames = _pauseHandles.Select(h => "'" + h + "'").ToDelimitedString(", ");
-
-            foreach (var handle in _pauseHandles.ToList())
+            lock (_lock)
             {
-                handle.Release();
-            }
+                var handleNames = _pauseHandles.Select(h => "'" + h + "'").ToDelimitedString(", ");
 
-            // Reports DefaultTimeOut even when a per-pause time-out was used.
-            Log(StringExtension.Formatted("Pause has timed out after {0} seconds. Handles have been force-released: '{1}'", DefaultTimeOut.TotalSeconds, handleNames), error: true);
+                foreach (var handle in _pauseHandles.ToList())
+                {
+                    handle.Release();
+                }
+
+                // Reports DefaultTimeOut even when a per-pause time-out was used.
+                Log(StringExtension.Formatted("Pause has timed out after {0} seconds. Handles have been force-released: '{1}'", DefaultTimeOut.TotalSeconds, handleNames), error: true);
+            }
         }
 
         /// <summary>

@@ -95,7 +95,8 @@ namespace Fluid.Sequencing
             {
                 // Compares by reference with the shared Final instance.
                 var index = tasks.LastIndex(t => t.Target != Target.Final);
-                return index == -1 ? tasks.Count : index + 1;
+                // With no such task (-1) this is index 0, ahead of every Final task.
+                return index + 1;
             }
         }
 

@@ -76,6 +76,26 @@ namespace Fluid.Tests
         }
 
         [Fact]
+        public void A_default_task_goes_ahead_of_queued_final_tasks()
+        {
+            var s = New();
+            var gate = s.Pause("gate");
+            s.Finally().Do(L("f"));
+            s.Do(L("a"));
+            gate.Release();
+            Expect(s, "a f");
+        }
+
+        [Fact]
+        public void A_failing_task_does_not_stop_the_queue()
+        {
+            var s = New();
+            s.InBackground().Do(() => throw new InvalidOperationException("fails"));
+            s.Do(L("next"));
+            Expect(s, "next");
+        }
+
+        [Fact]
         public void Decorators_build_label_paths_and_keep_an_explicit_target()
         {
             var c = new CollectingSequencer(null);
