@@ -36,7 +36,7 @@ namespace Fluid.Common
             var n = list.Count;
             for (var i = 0; i < n; i++)
             {
-                var r = random.Next(n);
+                var r = random.Next(i, n);
                 var t = list[r];
                 list[r] = list[i];
                 list[i] = t;
@@ -53,9 +53,9 @@ namespace Fluid.Common
             foreach (var t in source)
             {
                 var comparable = selector(t);
-                // While the current pick equals default(T), the next item is taken without
-                // comparing, because minV is still null. This seeds the first candidate.
-                if (object.Equals(minT, default(T)) || comparable.CompareTo((U)minV) < 0)
+                // While minV is still null, the item is taken without comparing. This seeds the
+                // first candidate.
+                if (minV == null || comparable.CompareTo((U)minV) < 0)
                 {
                     minV = comparable;
                     minT = t;
@@ -71,7 +71,7 @@ namespace Fluid.Common
             {
                 var comparable = selector(t);
                 // Same seeding rule as WithMin; the strict > keeps the earliest maximum.
-                if (object.Equals(maxT, default(T)) || comparable.CompareTo((U)maxV) > 0)
+                if (maxV == null || comparable.CompareTo((U)maxV) > 0)
                 {
                     maxV = comparable;
                     maxT = t;
@@ -82,12 +82,14 @@ namespace Fluid.Common
         public static string ToDelimitedString<T>(this IEnumerable<T> source, string delimiter, string prefix = null, string suffix = null)
         {
             var sb = new StringBuilder();
+            var first = true;
             foreach (var item in source)
             {
-                if (sb.Length > 0)
+                if (!first)
                 {
                     sb.Append(delimiter);
                 }
+                first = false;
 
                 if (prefix != null)
                 {
@@ -137,7 +139,7 @@ namespace Fluid.Common
                     // hasB are both current when the loop ends.
                     while ((hasA = ea.MoveNext()) & (hasB = eb.MoveNext()))
                     {
-                        if (!ea.Current.Equals(eb.Current)) return false;
+                        if (!object.Equals(ea.Current, eb.Current)) return false;
                     }
                     // If either side still has an item, the lengths differ.
                     if (hasA | hasB) return false;
@@ -210,7 +212,7 @@ namespace Fluid.Common
             }
             public int GetHashCode(T obj)
             {
-                return _customFunc(obj).GetHashCode();
+                return _customFunc(obj)?.GetHashCode() ?? 0;
             }
         }
         public static IEnumerable<T> Distinct<T>(this IEnumerable<T> source, Func<T, object> comparisonValueFunc)
@@ -219,7 +221,7 @@ namespace Fluid.Common
         }
         public static IEnumerable<T> Except<T>(this IEnumerable<T> source, T value)
         {
-            return source.Where(item => !item.Equals(value));
+            return source.Where(item => !object.Equals(item, value));
         }
         public static bool None<T>(this IEnumerable<T> source, Func<T, bool> checkFunc)
         {

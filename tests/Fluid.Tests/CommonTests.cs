@@ -214,6 +214,26 @@ namespace Fluid.Tests
         }
 
         [Fact]
+        public void Sequence_extensions_take_zero_and_null_items_as_items()
+        {
+            Assert.Equal(0, new[] { 0, 1 }.WithMin(x => x));
+            Assert.Equal(0, new[] { 0, -1 }.WithMax(x => x));
+            Assert.True(new[] { null, "a" }.OrderedEquals(new[] { null, "a" }));
+            Assert.False(new[] { null, "a" }.OrderedEquals(new[] { "b", "a" }));
+            Assert.Equal(new string[] { null }, new[] { null, "a" }.Except("a"));
+            Assert.Equal(new[] { null, "a" }, new[] { null, "a", null }.Distinct(s => s));
+        }
+
+        [Fact]
+        public void Shuffle_gives_every_order_equally_often()
+        {
+            var random = new Random(7);
+            var counts = Enumerable.Range(0, 60000).GroupBy(_ => string.Concat(new[] { 1, 2, 3 }.Shuffled(random))).Select(g => g.Count()).ToList();
+            Assert.Equal(6, counts.Count);
+            Assert.All(counts, c => Assert.InRange(c, 9500, 10500));
+        }
+
+        [Fact]
         public void Window_extensions()
         {
             var calls = new List<string>();
