@@ -50,11 +50,17 @@ namespace Fluid.Timing
             {
                 // One large step fires one tick per interval passed: with interval 10 and
                 // remaining 10, Elapse(35) gives -25, then ticks three times to end at 5. A zero
-                // or negative interval never exits this loop.
-                while (_remaining <= Time.Zero)
+                // or negative interval ticks once per Elapse; a handler that stops the timer ends
+                // the ticks.
+                while (_isRunning && _remaining <= Time.Zero)
                 {
                     _remaining += _interval;
                     InvokeTick();
+                    if (_interval <= Time.Zero)
+                    {
+                        _remaining = Time.Zero;
+                        break;
+                    }
                 }
             }
             else

@@ -41,9 +41,9 @@ namespace Fluid.Timing
             _interval = interval;
             _action = action;
             _autoRestart = autoRestart;
-            // Falls back to the constructing thread's context; with neither given, the Post call
-            // below throws.
-            _synchronizationContext = synchronizationContext ?? SynchronizationContext.Current;
+            // Falls back to the constructing thread's context; with neither given, ticks are posted
+            // to the thread pool.
+            _synchronizationContext = synchronizationContext ?? SynchronizationContext.Current ?? new SynchronizationContext();
             // Construction already starts the timer; the later Start calls find a live run and
             // return.
             StartInternal();
@@ -60,19 +60,21 @@ namespace Fluid.Timing
                 return;
             }
 
-            _cancellationTokenSource = new CancellationTokenSource();
+            // The loop keeps its own source, so a later Restart's new source neither keeps this
+            // loop running nor is cancelled by it.
+            var cancellationTokenSource = _cancellationTokenSource = new CancellationTokenSource();
             Task.Run(async () =>
             {
                 while (true)
                 {
-                    if (_cancellationTokenSource.IsCancellationRequested)
+                    if (cancellationTokenSource.IsCancellationRequested)
                     {
-                        _cancellationTokenSource.Token.ThrowIfCancellationRequested();
+                        cancellationTokenSource.Token.ThrowIfCancellationRequested();
                         break;
                     }
                     // Cancelling during the wait throws out of the task, which skips the Dispose
                     // below.
-                    await Task.Delay(_interval, _cancellationTokenSource.Token);
+                    await Task.Delay(_interval, cancellationTokenSource.Token);
                     // Tick handlers run before the action, both on the posting context rather than
                     // the pool thread.
                     _synchronizationContext.Post(
@@ -86,11 +88,11 @@ namespace Fluid.Timing
                     // loop.
                     if (!_autoRestart)
                     {
-                        _cancellationTokenSource.Cancel();
+                        cancellationTokenSource.Cancel();
                     }
                 }
-                _cancellationTokenSource.Dispose();
-            }, _cancellationTokenSource.Token);
+                cancellationTokenSource.Dispose();
+            }, cancellationTokenSource.Token);
         }
 
         private void StopInternal()

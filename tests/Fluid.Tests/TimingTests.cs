@@ -50,6 +50,17 @@ namespace Fluid.Tests
         }
 
         [Fact]
+        public void Manual_repeating_timer_with_zero_interval_ticks_once_per_elapse()
+        {
+            var provider = new ManualTimeProvider();
+            var ticks = 0;
+            provider.Start(Time.Zero, () => Assert.True(++ticks < 10, "runaway ticks"));
+            provider.Elapse(S(1));
+            provider.Elapse(S(1));
+            Assert.Equal(2, ticks);
+        }
+
+        [Fact]
         public void Composite_stops_all_its_timers_and_supports_nothing_else()
         {
             var provider = new ManualTimeProvider();
@@ -85,6 +96,38 @@ namespace Fluid.Tests
             var atStop = Volatile.Read(ref ticks);
             Thread.Sleep(200);
             Assert.InRange(Volatile.Read(ref ticks), atStop, atStop + 1);
+        }
+
+        [Fact]
+        public void Timer_made_on_a_thread_without_a_context_still_ticks()
+        {
+            var done = new ManualResetEventSlim();
+            var thread = new Thread(() => Timer.Once(S(0.05), done.Set));
+            thread.Start();
+            thread.Join();
+            Assert.True(done.Wait(3000));
+        }
+
+        [Fact]
+        public void One_shot_restarted_from_its_tick_ticks_again()
+        {
+            var ticks = 0;
+            var ready = new ManualResetEventSlim();
+            var again = new ManualResetEventSlim();
+            Timer timer = null;
+            timer = Timer.Once(S(0.05), () =>
+            {
+                ready.Wait();
+                if (Interlocked.Increment(ref ticks) == 1) timer.Restart(); else again.Set();
+            }, new InlineContext());
+            ready.Set();
+            Assert.True(again.Wait(3000));
+        }
+
+        /// <summary>Runs each tick on the timer's own thread, between its wait and its next check.</summary>
+        private sealed class InlineContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => d(state);
         }
     }
 }
