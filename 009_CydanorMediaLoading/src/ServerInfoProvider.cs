@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Net.Http;
 using Fluid.Common;
 using Cydanor.Media.Models;
 using UriBuilder = Fluid.Common.UriBuilder;
@@ -26,11 +28,24 @@ namespace Cydanor.Media.Loading
                 var urlBuilder = new UriBuilder(_serverInfo.ApiUrl);
                 AddApiComponents(urlBuilder);
                 urlBuilder.AddPathComponent("Login");
-                urlBuilder.AddPathComponent(_serverInfo.ApiUsername);
-                urlBuilder.AddPathComponent(_serverInfo.ApiPassword);
                 
                 var url = urlBuilder.Build();
                 return url;
+            }
+        }
+
+        /// <summary>
+        /// The account, posted as a form to LoginUrl so that it stays out of the URL.
+        /// </summary>
+        public HttpContent LoginContent
+        {
+            get
+            {
+                return new FormUrlEncodedContent(new Dictionary<string, string>
+                {
+                    { "username", _serverInfo.ApiUsername },
+                    { "password", _serverInfo.ApiPassword }
+                });
             }
         }
 

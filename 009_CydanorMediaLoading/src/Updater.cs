@@ -124,7 +124,8 @@ namespace Cydanor.Media.Loading
 
         private async Task LoginAsync(Uri loginUrl)
         {
-            string content = await _httpClient.GetStringAsync(loginUrl);
+            var response = await _httpClient.PostAsync(loginUrl, _serverInfoProvider.LoginContent);
+            string content = await response.EnsureSuccessStatusCode().Content.ReadAsStringAsync();
             if (content != "OK")
             {
                 throw new MediaServerAccessException("Login failed at " + loginUrl.BaseUrl());

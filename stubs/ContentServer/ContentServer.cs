@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using System.Web;
 using Cydanor.Media.Loading;
 using Cydanor.Media.Models;
 
@@ -83,7 +84,7 @@ namespace Stubs
             int status = 200;
             try
             {
-                var (body, contentType) = Route(context.Request.Url.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray());
+                var (body, contentType) = Route(context.Request.Url.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray(), context.Request);
                 if (body == null)
                 {
                     status = 404;
@@ -109,17 +110,18 @@ namespace Stubs
         }
 
         /// <summary>
-        /// Routes under /Api/v{n}/ as ServerInfoProvider builds them; a null body is a 404.
+        /// Routes under /Api/v{n}/ as ServerInfoProvider builds them (Login takes a POSTed form); a null body is a 404.
         /// </summary>
-        private (byte[], string) Route(string[] path)
+        private (byte[], string) Route(string[] path, HttpListenerRequest request)
         {
             if (path.Length < 3 || path[0] != "Api" || !path[1].StartsWith("v"))
                 return (null, null);
             var args = path.Skip(3).ToArray();
             switch (path[2])
             {
-                case "Login" when args.Length == 2:
-                    return Text(args[0] == _user && args[1] == _password ? "OK" : "Refused");
+                case "Login" when args.Length == 0 && request.HttpMethod == "POST":
+                    var form = HttpUtility.ParseQueryString(new StreamReader(request.InputStream).ReadToEnd());
+                    return Text(form["username"] == _user && form["password"] == _password ? "OK" : "Refused");
                 case "Clients" when args.Length == 0:
                     var venues = LoadVenues().Values;
                     var clients = new Data
