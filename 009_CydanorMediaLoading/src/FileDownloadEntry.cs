@@ -26,7 +26,10 @@ namespace Cydanor.Media.Loading
 			_completionSources = new List<TaskCompletionSource<FileInfo>> { source };
 		}
 
-		public void AddCompletionSource(TaskCompletionSource<FileInfo> source)
+		/// <summary>
+		/// False if the entry has already completed; the caller then needs a download of its own.
+		/// </summary>
+		public bool AddCompletionSource(TaskCompletionSource<FileInfo> source)
 		{
 			lock (_completionSources)
 			{
@@ -34,9 +37,10 @@ namespace Cydanor.Media.Loading
 				// instead.
 				if (_completed)
 				{
-					throw new InvalidOperationException("Can't add completion source; entry has already completed!");
+					return false;
 				}
 				_completionSources.Add(source);
+				return true;
 			}
 		}
 

@@ -36,10 +36,9 @@ namespace Cydanor.Media.Loading
 
 			var existingEntry = ExistingEntryForUrl(url);
 
-			if (existingEntry != null)
+			if (existingEntry != null && existingEntry.AddCompletionSource(source))
 			{
 				// reuse existing download
-				existingEntry.AddCompletionSource(source);
 				s_log.InfoFormat("Existing Entry {0} ", url);
 			}
 			else
