@@ -250,7 +250,9 @@ namespace Cydanor.Media.Loading
 
         private string RemoveInvalidXmlChars(string text)
         {
-            return new string(text.ToCharArray().Where(IsValidXmlChar).ToArray());
+            // A surrogate pair is kept whole; each half alone is not a valid XML char.
+            return new string(text.Where((c, i) => IsValidXmlChar(c)
+                || char.IsSurrogatePair(text, i) || (i > 0 && char.IsSurrogatePair(text, i - 1))).ToArray());
         }
 
         private bool IsValidXmlChar(char c)
