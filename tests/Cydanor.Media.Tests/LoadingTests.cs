@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -84,9 +85,11 @@ namespace Cydanor.Media.Tests
         {
             var loader = new ModelLoader(new Factory());
             var file = new FileInfo(Content("venue.xml"));
+            WriteVenue("Venue 🌿");
             var client = await loader.LoadClientAsync(file);
 
             Assert.Equal(_client.Id, client.Node.Id);
+            Assert.Equal("Venue 🌿", Title(client));
             // Ordered by Order; the tour, which the factory does not map, is left out.
             Assert.Equal(new[] { _first.Id, _second.Id, _tag.Id }, client.AllChildren.Select(c => c.Node.Id));
             var first = Assert.IsType<FolderViewModel>(client.AllChildren[0]);
@@ -109,6 +112,8 @@ namespace Cydanor.Media.Tests
         public async Task UpdaterDownloadsTheClientListAndAClient()
         {
             StartServer();
+            var requests = new ConcurrentQueue<string>();
+            _server.Log = requests.Enqueue;
             var updater = Updater(Info());
             var progress = new ListProgress();
 
@@ -121,6 +126,8 @@ namespace Cydanor.Media.Tests
             var client = await updater.UpdateClientAsync(progress, _client.Id, null);
             Assert.Equal(3, client.AllChildren.Count);
             Assert.Equal(new[] { "Clients.xml", "Data-" + _client.Id + ".xml" }, DataDir.GetFiles().Select(f => f.Name).OrderBy(n => n));
+            // The account is not part of any requested URL.
+            Assert.DoesNotContain(requests, r => r.Contains("renlavel"));
         }
 
         [Fact]
@@ -196,6 +203,8 @@ namespace Cydanor.Media.Tests
             Assert.Same(await first, await second);
             Assert.Equal("voice", File.ReadAllText((await first).FullName));
             (await first).Delete();
+            // A finished download is not reused: the URL is downloaded again.
+            Assert.Equal("voice", File.ReadAllText((await downloader.DownloadFileAsync(url)).FullName));
             await Assert.ThrowsAsync<HttpRequestException>(() => downloader.DownloadFileAsync(Info().FileUrl(_voice.Id, 1)));
         }
 
