@@ -27,6 +27,7 @@ namespace Renlavel.Android
 			// Falls back to 0.63 when the layout gives no heightRatio, so a 1000 px wide view
 			// measures 630 px high.
 			HeightRatio = a.GetFloat(Resource.Styleable.AspectRatioImageView_heightRatio, 0.63f);
+			a.Recycle();
 		}
 
 		public AspectRatioImageView(Context context, IAttributeSet attrs, int defStyle)
@@ -34,6 +35,7 @@ namespace Renlavel.Android
 		{
 			var a = context.Theme.ObtainStyledAttributes(attrs, Resource.Styleable.AspectRatioImageView, 0, 0);
 			HeightRatio = a.GetFloat(Resource.Styleable.AspectRatioImageView_heightRatio, 0.63f);
+			a.Recycle();
 		}
 
 		public AspectRatioImageView(System.IntPtr handle, JniHandleOwnership transfer)

@@ -61,7 +61,8 @@ namespace Renlavel.Android
 				var offset = (contentWidth - (textBounds.Width() + iconBounds.Width()) + RightPaddingOffset)/2 - CompoundDrawablePadding;
 				// A negative offset, when text and icon are wider than the button, is clamped so
 				// the icon never shifts left of its own bounds.
-				iconBounds.Offset(offset.ClampToMin(0), 0);
+				// Offset from the left edge at 0, not from a previous pass's offset.
+				iconBounds.Offset(offset.ClampToMin(0) - iconBounds.Left, 0);
 				drawable.SetBounds(iconBounds.Left, iconBounds.Top, iconBounds.Right, iconBounds.Bottom);
 			}
 		}		

@@ -50,11 +50,11 @@ namespace Renlavel.Android
 		public CustomImageView(IntPtr javaRef, JniHandleOwnership transfer)
 			: base(javaRef, transfer)
 		{
+            _imageRef = new WeakReference<CustomImageView>(this);
 		}
 
         /// <summary>
-        /// Assigned by every constructor except the JNI-handle one, so it is null for views built
-        /// from an existing Java handle.
+        /// Assigned by every constructor, the JNI-handle one included.
         /// </summary>
         private readonly WeakReference<CustomImageView> _imageRef;
 
@@ -101,9 +101,8 @@ namespace Renlavel.Android
             downloadTask.Start();
             downloadTask.ContinueWith(task =>
             {
-                // The continuation passes the original url, not the task result, so the cached
-                // file path is never used here; a null url throws here.
-                syncContext.Post(() => SetImageInternal(url.ToAndroidUri(), fallbackResource));
+                // The cached file, or null (no url, or the download failed) for the fallback.
+                syncContext.Post(() => SetImageInternal(task.Result?.ToAndroidUri(), fallbackResource));
             });
         }
 
@@ -113,9 +112,9 @@ namespace Renlavel.Android
             var syncContext = SynchronizationContext.Current;
             Action<Task<Uri>> complete = (task) =>
             {
-                // Result rethrows if the fetch task faulted; that exception stays inside the
-                // continuation and no image or event follows.
-                var url = task.Result;
+                // A faulted or cancelled fetch counts as no image, so the fallback and the event
+                // still follow.
+                var url = task.Status == TaskStatus.RanToCompletion ? task.Result : null;
                 if (url == null)
                 {
                     syncContext.Post(() => SetImageInternal(null, fallbackResource));

@@ -17,7 +17,8 @@ namespace Renlavel.Android
 			//get screen width and divide by three
 			var layoutWidth = Resources.DisplayMetrics.WidthPixels / 3;
 			//get proportional layout height by dividing current image height and width by the new calculated width
-			var layoutHeight = (int) ((double) layoutWidth / MeasuredWidth * MeasuredHeight);
+			// No measured width yet (no image) gives no height rather than dividing by zero.
+			var layoutHeight = MeasuredWidth == 0 ? 0 : (int) ((double) layoutWidth / MeasuredWidth * MeasuredHeight);
 			SetMeasuredDimension(layoutWidth, layoutHeight);
 		}
 

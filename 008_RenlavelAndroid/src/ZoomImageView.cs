@@ -38,8 +38,7 @@ namespace Renlavel.Android
 		private float _oldStartPointX;
 		private float _oldStartPointY;
 		/// <summary>
-		/// Stay -1 until OnSizeChanged runs; a bitmap set before layout is centred against these
-		/// values.
+		/// Stay -1 until OnSizeChanged runs, which then centres again a bitmap set before layout.
 		/// </summary>
 		private int _viewWidth = -1;
 		private int _viewHeight = -1;
@@ -78,17 +77,25 @@ namespace Renlavel.Android
 
 			_bitmapMiddlePoint.X = _viewWidth/2 - _bitmapWidth/2;
 			_bitmapMiddlePoint.Y = _viewHeight/2 - _bitmapHeight/2;
-			// PostTranslate adds to the existing matrix, so each new bitmap shifts further from
-			// the previous offset instead of re-centring.
-			_matrix.PostTranslate(_bitmapMiddlePoint.X, _bitmapMiddlePoint.Y);
+			// SetTranslate replaces the matrix, so each new bitmap starts centred and unzoomed.
+			_matrix.SetTranslate(_bitmapMiddlePoint.X, _bitmapMiddlePoint.Y);
 			ImageMatrix = _matrix;
 		}
 
 		protected override void OnSizeChanged(int width, int height, int oldWidth, int oldHeight)
 		{
 			base.OnSizeChanged(width, height, oldWidth, oldHeight);
+			// A bitmap set before the first layout was centred against -1; it is centred again here.
+			var centreAgain = _viewWidth == -1 && _bitmapWidth != -1;
 			_viewWidth = width;
 			_viewHeight = height;
+			if (centreAgain)
+			{
+				_bitmapMiddlePoint.X = _viewWidth/2 - _bitmapWidth/2;
+				_bitmapMiddlePoint.Y = _viewHeight/2 - _bitmapHeight/2;
+				_matrix.SetTranslate(_bitmapMiddlePoint.X, _bitmapMiddlePoint.Y);
+				ImageMatrix = _matrix;
+			}
 		}
 
 		private void HandleDown(MotionEvent motionEvent)
@@ -249,9 +256,9 @@ namespace Renlavel.Android
 		private void OnTouch(object sender, View.TouchEventArgs args)
 		{
 			var motionEvent = args.Event;
-			// Action, not ActionMasked, is compared, so PointerDown and PointerUp only match for
-			// the first pointer index.
-			switch (motionEvent.Action)
+			// ActionMasked drops the pointer index, so PointerDown and PointerUp match for any
+			// pointer.
+			switch (motionEvent.ActionMasked)
 			{
 				case MotionEventActions.Down:
 					HandleDown(motionEvent);

@@ -59,6 +59,8 @@ namespace Android.Content.Res
             var value = _set?.Get(ResourceTable.Name(_attrs[index]));
             return value == null ? defValue : float.Parse(value, CultureInfo.InvariantCulture);
         }
+
+        public void Recycle() { }
     }
 
     public class AssetManager : Java.Lang.Object

@@ -68,6 +68,12 @@ namespace Android.Media
             lock (_gate) { _base = 0; _prepared = false; }
         }
 
+        public void Release()
+        {
+            Pause();
+            lock (_gate) { _path = null; _prepared = false; }
+        }
+
         public void SeekTo(int msec)
         {
             lock (_gate)

@@ -29,10 +29,16 @@ namespace Android.Views
 
     public interface IViewParent { }
 
+    public class CalledFromWrongThreadException : Exception
+    {
+        public CalledFromWrongThreadException() : base("Only the original thread that created a view hierarchy can touch its views.") { }
+    }
+
     public sealed class MotionEvent : Java.Lang.Object
     {
         private MotionEvent() { }
         public MotionEventActions Action { get; private set; }
+        public MotionEventActions ActionMasked => Action & (MotionEventActions)0xff;
         public float GetX() => 0;
         public float GetY() => 0;
         public float GetX(int pointerIndex) => 0;
@@ -68,7 +74,29 @@ namespace Android.Views
         public Resources Resources => Context.Resources;
         public virtual int Id { get; set; } = NoId;
         public Java.Lang.Object Tag { get; set; }
-        public ViewStates Visibility { get; set; }
+        private ViewStates _visibility;
+
+        /// <summary>As Android's view root: a view on an activity's screen changes only on the UI thread.</summary>
+        public ViewStates Visibility
+        {
+            get => _visibility;
+            set
+            {
+                if (!UiThread.IsCurrent && OnScreen) throw new CalledFromWrongThreadException();
+                _visibility = value;
+            }
+        }
+
+        private bool OnScreen
+        {
+            get
+            {
+                var root = this;
+                while (root.Parent is View parent) root = parent;
+                return root.Context is Activity activity && activity.Content == root;
+            }
+        }
+
         public bool Enabled { get; set; } = true;
         public bool Clickable { get; set; }
         public bool Selected { get; set; }

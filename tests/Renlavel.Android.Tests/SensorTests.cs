@@ -1,8 +1,12 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Reflection;
 using Android.App;
 using Renlavel.Android.Activities;
+using Renlavel.Android.Fragments;
+using Renlavel.Android.ViewModels;
+using Renlavel.Android.Views;
 using Xunit;
 
 namespace Renlavel.Android.Tests
@@ -31,6 +35,20 @@ namespace Renlavel.Android.Tests
             Assert.Contains("marker 1 [ic_pin_article 2]: The crane", map);
             Assert.Contains("\"The crane\"", Run("marker 1"));
             Assert.Equal(new[] { typeof(ClientListActivity), typeof(ClientActivity), typeof(TourListActivity), typeof(TourInfoActivity), typeof(DetailsActivity) }, AndroidHost.BackStack);
+        }
+
+        [Fact]
+        public void Map_block_given_its_content_again_opens_a_tapped_pin_once()
+        {
+            OpenVenue(0);
+            Run("item 1", "child 1 0");
+            var tour = AndroidHost.CurrentActivity;
+            var block = AndroidHost.VisibleViews().Select(v => v.View).OfType<MapBlock>().Single();
+            var viewModel = typeof(TourInfoActivity).GetProperty("ViewModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tour);
+            AndroidHost.Call(() => { block.SetContent((RenlavelNodeViewModel)viewModel); return 0; });
+            Assert.Contains("marker 1 [placeholder 2]: The crane", Run("screen"));
+            Assert.StartsWith("== DetailsActivity", Run("marker 1"));
+            Assert.Single(AndroidHost.BackStack, t => t == typeof(DetailsActivity));
         }
 
         [Fact]
@@ -65,6 +83,11 @@ namespace Renlavel.Android.Tests
             // With auto-play on, the voice-over starts as the tour opens.
             Run("tap buttonPlay", "back", "back", "tap Options", "pref pref_autoPlayVoiceOver true", "back", "tap begin_button");
             Assert.Contains("#buttonPlay \"@drawable/ic_action_pause\"", Run("child 0 0"));
+            // Stopped as its screen stops it, the toolbar plays again.
+            var toolbar = (VoiceOverToolbarFragment)typeof(TourInfoActivity).GetField("_voiceOverToolbarFragment", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AndroidHost.CurrentActivity);
+            AndroidHost.Call(() => { toolbar.Stop(); return 0; });
+            Assert.Contains("#buttonPlay \"@drawable/ic_action_play\"", Run("screen"));
+            Assert.Contains("#buttonPlay \"@drawable/ic_action_pause\"", Run("tap buttonPlay"));
         }
 
         [Fact]

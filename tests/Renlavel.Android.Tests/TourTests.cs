@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Android.App;
 using Xunit;
 
 namespace Renlavel.Android.Tests
@@ -49,7 +53,11 @@ namespace Renlavel.Android.Tests
             // Night garden's main media is a video: a play button over its picture, and a tap plays it.
             Assert.Contains("#mainMediaPlayImageView", screen);
             Assert.Contains("VideoView \"playing " + Media(Garden, "04", 37), Run("tap collapsedBlockMainMediaFrame"));
-            screen = Run("back", "back");
+            // Back on the tour, the spinner is gone and the play button is back.
+            screen = Run("back");
+            Assert.Contains("#mainMediaPlayImageView", screen);
+            Assert.DoesNotContain("#circleProgressBar", screen);
+            screen = Run("back");
             Assert.StartsWith("== TourListActivity", screen);
             Assert.Contains("\"Night garden\"", screen);
             Assert.DoesNotContain("Staff tour", screen);
@@ -141,6 +149,28 @@ namespace Renlavel.Android.Tests
             Assert.StartsWith("== DestinationActivity", screen);
             Assert.Contains("#mainMediaImageView \"" + Media(Harbour, "09", 44), screen);
             Assert.Matches("(?s)\"Harbour café\".*\"Café on the quay\".*\"Coffee and cake\"", screen);
+        }
+
+        [Fact]
+        public void Image_view_shows_a_fetched_image_from_its_cache_file_and_the_fallback_when_there_is_none()
+        {
+            ToVenueList();
+            string Shown(Action<CustomImageView> setImage)
+            {
+                var view = AndroidHost.Call(() => new CustomImageView(AndroidHost.CurrentActivity));
+                var changed = false;
+                view.ImageChanged += (sender, faulted) => changed = true;
+                AndroidHost.Call(() => { setImage(view); return 0; });
+                AndroidHost.WaitIdle();
+                Assert.True(changed);
+                return AndroidHost.TextOf(view);
+            }
+
+            var cached = Shown(v => v.SetImage(new Uri($"http://localhost:5080/Api/v1/File/{Harbour}9000-000000000003/44"), null, Resource.Drawable.noImage));
+            Assert.StartsWith(Path.Combine(DataDir, "cache"), cached);
+            Assert.True(new FileInfo(cached).Length > 0);
+            Assert.Equal("@drawable/noImage", Shown(v => v.SetImage((Uri)null, null, Resource.Drawable.noImage)));
+            Assert.Equal("@drawable/noImage", Shown(v => v.SetImage(Task.FromException<Uri>(new IOException("offline")), null, Resource.Drawable.noImage)));
         }
 
         [Fact]

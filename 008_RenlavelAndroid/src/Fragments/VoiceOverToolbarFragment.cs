@@ -70,13 +70,13 @@ namespace Renlavel.Android.Fragments
             VoiceOverRef = new WeakReference<Task<Uri>>(VoiceOver);
             VoiceOverRef.TryGetTarget(out Task<Uri> voiceOverTask);
 
-            // The continuation runs off the UI thread; a faulted task makes task.Result throw
-            // inside the UI callback.
+            // The continuation runs off the UI thread; a faulted or cancelled task leaves the
+            // controls disabled.
             voiceOverTask?.ContinueWith(task =>
             {
                 Activity.RunOnUiThread(() =>
                 {
-                    if (task.Result != null)
+                    if (task.Status == TaskStatus.RanToCompletion && task.Result != null)
                         FinishedDownloadingVoiceOver(task.Result);
                 });
             });
@@ -94,6 +94,7 @@ namespace Renlavel.Android.Fragments
             base.OnDestroy();
 
             //release resources and removed reference to view
+            _mediaPlayer.Release();
             _mediaPlayer = null;
             PlayButton.SetImageBitmap(null);
             RewindButton.SetImageBitmap(null);
@@ -140,8 +141,11 @@ namespace Renlavel.Android.Fragments
         {
             if (_mediaPlayer.IsPlaying)
             {
+                PlayButton.SetImageDrawable(ContextCompat.GetDrawable(Context, Resource.Drawable.ic_action_play));
                 StopUpdateTimer();
                 _mediaPlayer?.Stop();
+                // A stopped player must be prepared again before Start, so play works on return.
+                _mediaPlayer?.Prepare();
             }
         }
 
@@ -273,7 +277,7 @@ namespace Renlavel.Android.Fragments
             if (args.FromUser)
             {
                 // Progress 250 on a 60 000 ms track seeks to 15 000 ms.
-                var seekTo = (int)(_mediaPlayer.Duration * args.Progress / (double)SeekBarSteps);
+                var seekTo = (int)((double)_mediaPlayer.Duration * args.Progress / SeekBarSteps);
                 _mediaPlayer.SeekTo(seekTo);
             }
         }

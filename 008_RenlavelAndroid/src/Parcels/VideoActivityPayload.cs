@@ -20,8 +20,8 @@ namespace Renlavel.Android.Parcels
         /// <value>The video URL.</value>
         public Uri VideoUrl { get; set; }
         /// <summary>
-        /// This flag is never written to the parcel, so it comes back false after the payload is
-        /// rebuilt from a parcel.
+        /// Written to the parcel after the URL, so it survives the payload being rebuilt from a
+        /// parcel.
         /// </summary>
         public bool IsYouTube { get; set; }
 
@@ -54,12 +54,14 @@ namespace Renlavel.Android.Parcels
         public override void WriteToParcel(Parcel parcel, ParcelableWriteFlags flags)
         {
             parcel.WriteString(VideoUrl.ToString());
+            parcel.WriteInt(IsYouTube ? 1 : 0);
         }
 
         public override void ReadFromParcel(Parcel parcel)
         {
-            // Rebuilds the Android Uri from the string written in WriteToParcel.
+            // Rebuilds the Android Uri and the flag in the order WriteToParcel wrote them.
             VideoUrl = Uri.Parse(parcel.ReadString());
+            IsYouTube = parcel.ReadInt() != 0;
         }
         #endregion
     }

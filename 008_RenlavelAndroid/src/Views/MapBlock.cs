@@ -118,9 +118,11 @@ namespace Renlavel.Android.Views
             _map = googleMap;
             _map.SetOnMapLoadedCallback(this);
 
+            // Removed first so a second SetContent on this block does not subscribe twice.
+            _map.InfoWindowClick -= MapOnInfoWindowClick;
             _map.InfoWindowClick += MapOnInfoWindowClick;
-            // Clears the map but not _index, so markers from an earlier call stay in the index and
-            // keep counting in fit and tap lookups.
+            // Clears the map and _index, so markers from an earlier call no longer count in fit
+            // and tap lookups.
             RemoveAllMarkers();
             if (_map != null)
             {
@@ -130,7 +132,9 @@ namespace Renlavel.Android.Views
                 _map.UiSettings.MyLocationButtonEnabled = true;
                 _map.UiSettings.ZoomControlsEnabled = false;
 
+                _map.MyLocationChange -= OnMyLocationChanged;
                 _map.MyLocationChange += OnMyLocationChanged;
+                _map.CameraChange -= MapOnCameraChange;
                 _map.CameraChange += MapOnCameraChange;
 
                 var itemViewModel = _viewModel as ItemViewModel;
@@ -255,6 +259,7 @@ namespace Renlavel.Android.Views
         private void RemoveAllMarkers()
         {
             _map?.Clear();
+            _index.Clear();
         }
 
         private void OnMyLocationChanged(object sender, GoogleMap.MyLocationChangeEventArgs e)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.Util;
 using Android.Views;
@@ -66,7 +67,8 @@ namespace Renlavel.Android.Views
 
                 ViewModel.MainMediaRemoteVideoUrl.ContinueWith(task =>
                 {
-                    Uri remoteVideoUri = task.Result;
+                    // A failed lookup counts as no address.
+                    Uri remoteVideoUri = task.Status == TaskStatus.RanToCompletion ? task.Result : null;
                     // A null address opens no gallery, but the play icon is still restored below.
                     if (remoteVideoUri != null)
                     {
@@ -87,7 +89,7 @@ namespace Renlavel.Android.Views
                     // This runs whether or not an address was found.
                     CircleProgressBar.Visibility = ViewStates.Gone;
                     MainMediaPlayImageView.Visibility = ViewStates.Visible;
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
 
