@@ -621,6 +621,7 @@ namespace Android.App
         internal bool IsCancelable = true;
         internal View ContentView;
         internal DialogFragment Owner;
+        internal Action Dismissed;
 
         public Dialog(Context context) { Context = context; }
 
@@ -643,6 +644,7 @@ namespace Android.App
             if (!IsShowing) return;
             Drop();
             Owner?.OnDismiss();
+            Dismissed?.Invoke();
         });
 
         /// <summary>Gone with its activity: no callbacks.</summary>

@@ -267,11 +267,20 @@ namespace Android.Widget
 
         public void SetShareIntent(Intent shareIntent) => _intent = shareIntent;
 
-        /// <summary>The item was tapped: the system's share sheet opens with the intent's text.</summary>
+        /// <summary>
+        /// The item was tapped: the system's share sheet opens with the intent's text. The sheet is a
+        /// translucent activity, so the screen below is paused (not stopped) until it closes.
+        /// </summary>
         internal bool Share()
         {
             if (_intent == null) return false;
-            new App.AlertDialog.Builder(_context).SetTitle("Share with").SetMessage(_intent.GetStringExtra(Intent.ExtraText)).Create().Show();
+            var sheet = new App.AlertDialog.Builder(_context).SetTitle("Share with").SetMessage(_intent.GetStringExtra(Intent.ExtraText)).Create();
+            if (_context is App.Activity below)
+            {
+                App.ActivityStack.Safe(below.PerformPause);
+                sheet.Dismissed = () => App.ActivityStack.Safe(below.PerformResume);
+            }
+            sheet.Show();
             return true;
         }
     }
@@ -288,7 +297,9 @@ namespace Android.Webkit
         internal string Html { get; private set; }
 
         public void LoadUrl(string url) => Html = $"<a href=\"{url}\">{url}</a>";
-        public void LoadData(string data, string mimeType, string encoding) => Html = data;
+        /// <summary>As Android: unless the encoding is base64, data is read as a URL-encoded data: URL, so '#' ends it and %xx is decoded.</summary>
+        public void LoadData(string data, string mimeType, string encoding)
+            => Html = encoding == "base64" ? System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(data)) : Uri.UnescapeDataString(data.Split('#')[0]);
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Html = data;
         public void Destroy() => Html = null;
     }
