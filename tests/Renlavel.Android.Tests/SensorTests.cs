@@ -113,6 +113,9 @@ namespace Renlavel.Android.Tests
             var stop = Run("dialog ok");
             Assert.StartsWith("== DetailsActivity", stop);
             Assert.Contains("\"Palms\"", stop);
+            // The share sheet pauses the stop without stopping it; once it closes, beacons still reach the stop.
+            Run("tap Share", "back");
+            Assert.Contains("You are near \"Moonflower\"", Run(Beacon + "22"));
         }
 
         [Fact]

@@ -74,8 +74,6 @@ namespace Renlavel.Android.Activities
         {
             base.OnStart();
             SetupApp();
-
-            App.ApplicationReceiveBle += App_ApplicationReceiveBle;
         }
 
         protected override void OnResume()
@@ -90,6 +88,8 @@ namespace Renlavel.Android.Activities
             }
   
             AddEventHandlers();
+
+            App.ApplicationReceiveBle += App_ApplicationReceiveBle;
         }
         protected override void OnPause()
         {
@@ -97,8 +97,8 @@ namespace Renlavel.Android.Activities
             
             RemoveEventHandlers();
 
-            // Unsubscribed in OnPause while subscribed in OnStart, so after a pause and restart
-            // without OnStop the handler is added once more.
+            // Subscribed in OnResume and unsubscribed here, so a pause and resume without OnStop
+            // (e.g. a system dialog on top) keeps exactly one handler.
             App.ApplicationReceiveBle -= App_ApplicationReceiveBle;
         }
 
@@ -228,12 +228,13 @@ namespace Renlavel.Android.Activities
                 try
                 {
                     // The tag holds the beacon minor, so each beacon has at most one dialog tag;
-                    // an existing fragment is reused instead of a duplicate being built.
+                    // a dialog already shown for it stays as it is instead of being shown again.
                     var dialog = (AlertDialogFragment)FragmentManager.FindFragmentByTag($"iBeaconNode{viewModel.BeaconMinor}");
                     if (dialog == null)
+                    {
                         dialog = new AlertDialogFragment(dialogInfo);
-
-                    dialog.Show(FragmentManager, $"iBeaconNode{viewModel.BeaconMinor}");
+                        dialog.Show(FragmentManager, $"iBeaconNode{viewModel.BeaconMinor}");
+                    }
                 }
                 catch (Java.Lang.IllegalStateException e)
                 {
@@ -434,9 +435,8 @@ namespace Renlavel.Android.Activities
             var manager = (ConnectivityManager)GetSystemService(ConnectivityService);
             NetworkInfo networkInfo = manager.ActiveNetworkInfo;
             if (networkInfo != null && networkInfo.IsConnected) { return true; }
-            // GetNetworkInfo can return null on devices without Wi-Fi, and this line would then
-            // throw.
-            if (manager.GetNetworkInfo(ConnectivityType.Wifi).IsConnected) { return true; }
+            // GetNetworkInfo returns null on devices without Wi-Fi, which counts as not connected.
+            if (manager.GetNetworkInfo(ConnectivityType.Wifi)?.IsConnected == true) { return true; }
             return false;
         }
 
@@ -468,8 +468,8 @@ namespace Renlavel.Android.Activities
         {
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             // One denied permission blocks the stored action. An empty result array, for example
-            // from a cancelled request, counts as granted.
-            bool isGranted = true;
+            // from a cancelled request, counts as denied.
+            bool isGranted = grantResults.Length > 0;
             foreach (var item in grantResults)
             {
                 if (item.Equals(Permission.Denied)) { isGranted = false; }
