@@ -1,3 +1,9 @@
+using System;
+using System.Linq;
+using Custom.Media.Common;
+using Fluid.Common;
+using Renlavel.Android.Logic;
+using Renlavel.Android.ViewModels;
 using Xunit;
 
 namespace Renlavel.Android.Tests
@@ -110,6 +116,23 @@ namespace Renlavel.Android.Tests
             screen = Run("tap itemActivity_nextItemButton");
             Assert.StartsWith("== TourInfoActivity", screen);
             Assert.Contains("\"Glasshouse\"", screen);
+        }
+
+        [Fact]
+        public void A_stop_opens_when_its_tours_loop_setting_is_empty_and_leaves_out_a_child_of_a_kind_it_does_not_show()
+        {
+            Tours(0);
+            var logic = GlobalContainer.GetInstance<AppLogic>();
+            var tour = logic.FindNodeViewModel<TourViewModel>(n => n.Node.Id == new Guid(Harbour + "8000-000000000002"));
+            tour.Node.Settings.First(s => s.SettingSemanticId == CustomSettingSemantic.LoopTour.Id).Value = "";
+            var stop = logic.FindNodeViewModel<ItemViewModel>(n => n.Node.Id == new Guid(Harbour + "8000-000000000003"));
+            stop.Children[0].Node.SemanticId = CustomNodeSemantic.GalleryItem.Id;
+
+            var screen = Run("child 0 0", "tap NextButton");
+            Assert.StartsWith("== DetailsActivity", screen);
+            Assert.Contains("\"The figurehead\"", screen);
+            Assert.DoesNotContain("Carved in oak.", screen);
+            Assert.DoesNotContain("itemActivity_previousItemButton", screen);
         }
 
         [Fact]

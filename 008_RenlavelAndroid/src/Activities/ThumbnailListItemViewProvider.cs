@@ -68,6 +68,10 @@ namespace Renlavel.Android.Activities
             {
                 titleTextView.Text = listableVM.Title.ToString().SubStringToLastSpaceInner();
             }
+            else
+            {
+                titleTextView.Text = string.Empty; // a recycled holder must not keep the previous title
+            }
 
             destinationThumbnail = ContextCompat.GetDrawable(ItemView.Context, Resource.Drawable.destination_thumbnail);
             var placeHolderDrawableResourceId = Resource.Drawable.list_item_article;

@@ -90,9 +90,9 @@ namespace Renlavel.Android.Activities.Base
 			{
 				if (ViewModel.Parent is TourViewModel parentTourViewModel)
 				{
-					// bool.Parse throws on any value other than "true" or "false", ignoring case,
-					// including null.
-					_loop = bool.Parse(parentTourViewModel.LoopTour);
+					// Any value other than "true" or "false", ignoring case, including null or
+					// empty, leaves looping off.
+					bool.TryParse(parentTourViewModel.LoopTour, out _loop);
 				}
 
 				// The map button is shown only if some sibling other than a destination has a
@@ -170,9 +170,9 @@ namespace Renlavel.Android.Activities.Base
 		{
 			if (IsFirstItem(ViewModel) && _loop)
 			{
-				// Moves backward from the first item to the last, but with the left-side animation
-				// used for forward moves.
-				NavigateToLast(Resource.Animation.animation_fast_fade_in_from_left, Resource.Animation.animation_fast_fade_out_from_left);
+				// Moves backward from the first item to the last, with the right-side animation
+				// used for backward moves.
+				NavigateToLast(Resource.Animation.animation_fast_fade_in_from_right, Resource.Animation.animation_fast_fade_out_from_right);
 			}
 			else
 			{
@@ -320,7 +320,7 @@ namespace Renlavel.Android.Activities.Base
 		{
 			var blocks = MakeImplicitBlocks();
 			var blocksForNode = MakeBlocksForNode();
-			blocks.AddRange(blocksForNode);
+			blocks.AddRange(blocksForNode.Where(block => block != null));
 			return blocks;
 		}
 
@@ -384,8 +384,8 @@ namespace Renlavel.Android.Activities.Base
 				}
 				else
 				{
-					// The base override returns null, so unknown node types add a null entry
-					// unless a subclass overrides MakeBlocksForUnknownNode.
+					// The base override returns null for unknown node types; MakeBlockStack
+					// leaves such null entries out of the stack.
 					blocks.Add(MakeBlocksForUnknownNode(child));
 				}
 			}

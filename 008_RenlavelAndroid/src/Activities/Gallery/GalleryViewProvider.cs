@@ -69,6 +69,9 @@ namespace Renlavel.Android.Activities.Gallery
 				return;
 			}
 
+			// Shown again in case an earlier empty list hid it.
+			layout.Visibility = ViewStates.Visible;
+
 			for (var i = 0; i < itemCount; i++)
 			{
 				var item = GetItems()[i];

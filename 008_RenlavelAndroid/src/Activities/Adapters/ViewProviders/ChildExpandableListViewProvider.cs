@@ -60,6 +60,8 @@ namespace Renlavel.Android.Activities.Adapters.ViewProviders
             
             if(viewable?.Title != null)
                 TitleTextView.Text =  viewable.Title.ToString().SubStringToLastSpaceInner(65);
+            else
+                TitleTextView.Text = string.Empty; // a recycled row must not keep the previous title
 
 
             // A YouTube video takes priority, and the row shows the small YouTube thumbnail built
