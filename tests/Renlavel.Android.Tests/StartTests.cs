@@ -2,6 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Fluid.Common;
+using Renlavel.Android.Logic;
+using Renlavel.Android.ViewModels;
 using Xunit;
 
 namespace Renlavel.Android.Tests
@@ -75,6 +80,28 @@ namespace Renlavel.Android.Tests
             Run("back", "tap menuButton");
             Assert.StartsWith("== ClientListActivity", Screen);
             Assert.Contains("\"Botanical Garden\"", Screen);
+        }
+
+        [Fact]
+        public void Plan_your_visit_and_about_show_texts_with_percent_and_hash_signs()
+        {
+            ToHarbour();
+            var harbour = GlobalContainer.GetInstance<AppLogic>().FindNodeViewModel<ClientViewModel>(n => n.Node.Id == new Guid(Harbour));
+            harbour.Node.Texts.Where(t => t.TextSemanticName == "PlanYourVisitDetails" || t.TextSemanticName == "Description").ToList()
+                .ForEach(t => t.Value = "<p>100% step-free, lift #2</p>");
+            Assert.Contains("\"100% step-free, lift #2\"", Run("tap planYourVisitButton"));
+            Assert.Contains("\"100% step-free, lift #2\"", Run("back", "tap aboutButton"));
+        }
+
+        [Fact]
+        public async Task Updates_and_downloads_that_fail_without_a_progress_object_return_null_or_false()
+        {
+            ToVenueList();
+            var logic = GlobalContainer.GetInstance<AppLogic>();
+            File.Delete(DataFile("Clients.xml"));
+            Assert.Null(await logic.TryClientListUpdateAsync(null, false));
+            Assert.Null(await logic.TryClientUpdateAsync(new Guid("30000000-0000-4000-8000-000000000000"), null, true));
+            Assert.False(await logic.TryBatchDownloadAsync(logic.RootViewModel, new CancellationToken(true)));
         }
 
         [Fact]

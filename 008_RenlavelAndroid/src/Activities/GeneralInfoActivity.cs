@@ -71,8 +71,9 @@ namespace Renlavel.Android.Activities
                 DescriptionWebViewContainer.AddView(DescriptionWebView);
             }
 
-            // The HTML is loaded as UTF-8 data, so non-ASCII text shows correctly.
-            DescriptionWebView.LoadData(ViewModel.DescriptionHtml, "text/html; charset=utf-8", "utf-8");
+            // The HTML is loaded as UTF-8 data with a base URL, so it is not read as URL-encoded and
+            // '%', '#' and non-ASCII text show correctly.
+            DescriptionWebView.LoadDataWithBaseURL(null, ViewModel.DescriptionHtml, "text/html; charset=utf-8", "utf-8", null);
             DescriptionWebView.SetBackgroundColor(Color.Transparent);
         }
 

@@ -27,8 +27,9 @@ namespace Renlavel.Android.Activities
                 DescriptionWebViewContainer.AddView(DescriptionWebView);
             }
 
-            // Declaring UTF-8 in both the MIME type and encoding keeps non-ASCII text intact.
-            DescriptionWebView.LoadData(ViewModel.PlanYourVisiDetailstHtml, "text/html; charset=utf-8", "utf-8");
+            // Declaring UTF-8 in both the MIME type and encoding keeps non-ASCII text intact; with a
+            // base URL the HTML is not read as URL-encoded, so '%' and '#' show as written.
+            DescriptionWebView.LoadDataWithBaseURL(null, ViewModel.PlanYourVisiDetailstHtml, "text/html; charset=utf-8", "utf-8", null);
             DescriptionWebView.SetBackgroundColor(Color.Transparent);
         }
     }

@@ -60,9 +60,8 @@ namespace Renlavel.Android.Logic
             }
             catch (Exception e)
             {
-                // progress is null when the caller passed none, so this call would throw from
-                // inside the catch.
-                progress.Report(e.Message, 0, false);
+                // progress is null when the caller passed none; the failure then goes unreported.
+                progress?.Report(e.Message, 0, false);
                 return null;
             }
         }
@@ -89,7 +88,7 @@ namespace Renlavel.Android.Logic
             }
             catch (Exception e)
             {
-                progress.Report(e.Message, 0, false);
+                progress?.Report(e.Message, 0, false);
                 return null;
             }
         }
@@ -106,7 +105,7 @@ namespace Renlavel.Android.Logic
             }
             catch (Exception e)
             {
-                progress.Report(e.Message, 0, false);
+                progress?.Report(e.Message, 0, false);
                 return false;
             }
         }
