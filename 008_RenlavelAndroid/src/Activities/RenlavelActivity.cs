@@ -35,9 +35,9 @@ namespace Renlavel.Android.Activities
         protected override void OnCreate(global::Android.OS.Bundle bundle)
         {
             base.OnCreate(bundle);
-            // After recreation, the NodeId saved in OnSaveInstanceState is restored;
-            // RestoreViewModel still reads the intent rather than this property.
-            if (bundle != null)
+            // After recreation, the NodeId saved in OnSaveInstanceState is restored, unless none
+            // was saved; RestoreViewModel still reads the intent rather than this property.
+            if (bundle?.GetString("NodeId") != null)
                 NodeId = new Guid(bundle.GetString("NodeId"));
 
             if (s_log != null) LogLifetime("OnCreate()");
@@ -88,8 +88,8 @@ namespace Renlavel.Android.Activities
 
         protected override void OnSaveInstanceState(global::Android.OS.Bundle outState)
         {
-            // Saves the intent's NodeId; when that extra is missing, a null is stored, and new
-            // Guid(null) in OnCreate would then throw.
+            // Saves the intent's NodeId; when that extra is missing, a null is stored, and OnCreate
+            // then leaves NodeId unset.
             var id = Intent.GetStringExtra("NodeId");
             outState.PutString("NodeId", id);
 
@@ -128,8 +128,9 @@ namespace Renlavel.Android.Activities
                     }
                     catch (Exception e)
                     {
-                        // No progress dialog is open yet on this path, so none is passed.
-                        ScanError(null, e.Message);
+                        // No progress dialog is open yet on this path, so none is passed; the
+                        // error is shown from the UI thread.
+                        RunOnUiThread(() => ScanError(null, e.Message));
                     }
                 });
         }

@@ -377,9 +377,10 @@ namespace Renlavel.Android.Activities
                 return;
             }
 
-            // A false result shows the same no-network alert as the offline case.
+            // A false result shows the same no-network alert as the offline case. The continuation
+            // runs off the UI thread, so its dialog work is marshalled back to it.
             AppLogic.TryBatchDownloadAsync(ViewModel, tokenSource2.Token, dialogInfo.Progress)
-                .ContinueWith(task =>
+                .ContinueWith(task => RunOnUiThread(() =>
                 {
                     if (!task.Result)
                     {
@@ -394,7 +395,7 @@ namespace Renlavel.Android.Activities
                     {
                         dialogInfo.Dialog.Dismiss();
                     }
-                }, tokenSource2.Token);
+                }), tokenSource2.Token);
         }
 
         private void SetBackground()

@@ -198,8 +198,8 @@ namespace Renlavel.Android.Activities
 			// no error dialog appears for a cancelled download.
 			AppLogic.TryBatchDownloadAsync(ViewModel, tokenSource.Token, dialogInfo.Progress).ContinueWith(task =>
 			{
-				// The continuation runs off the UI thread, so dismissing the dialog has to be
-				// marshalled back to it.
+				// The continuation runs off the UI thread, so dismissing the dialog and showing the
+				// error have to be marshalled back to it.
 				this.RunOnUiThread(() =>
 				{
 					dialogInfo.Dialog.Dismiss();
@@ -211,7 +211,7 @@ namespace Renlavel.Android.Activities
 				if (!task.Result)
 				{
 					AlertDialogFragment fragment = new AlertDialogFragment(new AlertDialogItem(GetString(Resource.String.error), GetString(Resource.String.can_not_download_app), "Ok"));
-					fragment.Show(FragmentManager, "Error");
+					this.RunOnUiThread(() => fragment.Show(FragmentManager, "Error"));
 				}
 			}, tokenSource.Token);
 		}

@@ -34,13 +34,14 @@ namespace Renlavel.Android.Logic
                     // the client.
                     bool isClient = intent.GetBooleanExtra("isClient", true);
                     // The context must implement BleDataInterface; the cast throws otherwise, and
-                    // that exception is swallowed by the catch below.
+                    // that exception is logged by the catch below.
                     mInterface = (BleDataInterface)context;
 
                     mInterface?.OnBleScanned(nodeId, isClient);
                 }
                 catch (Exception e)
                 {
+                    Console.WriteLine(e.Message);
                 }
             }
         }
