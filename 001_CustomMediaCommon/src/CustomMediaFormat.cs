@@ -81,7 +81,7 @@ namespace Custom.Media.Common
             ResizeMode = ResizeMode.OutBox
         };
 
-        public static ImageMediaFormat BackgroundRegular = new ImageMediaFormat(51, "BackgroundRegular", DeviceType.Compact, ContentType.ImageJpeg, MediaType.Image, MediaType.Video)
+        public static ImageMediaFormat BackgroundRegular = new ImageMediaFormat(51, "BackgroundRegular", DeviceType.Regular, ContentType.ImageJpeg, MediaType.Image, MediaType.Video)
         {
             Width = 2048,
             Height = 2732,
@@ -137,19 +137,19 @@ namespace Custom.Media.Common
 		public static DeprecatedMediaFormat DeprecatedMediumImage = new DeprecatedMediaFormat(33, "DeprecatedMediumImage", TopContentImageCompact);
 
         [Obsolete("Use TopContentImageRegular instead.")]
-        public static DeprecatedMediaFormat DeprecatedMediumImage2x = new DeprecatedMediaFormat(36, "DeprecatedMediumImage2x", TopContentImageCompact);
+        public static DeprecatedMediaFormat DeprecatedMediumImage2x = new DeprecatedMediaFormat(36, "DeprecatedMediumImage2x", TopContentImageRegular);
 
         [Obsolete("Use ZoomableFullscreenImageCompact instead.")]
         public static DeprecatedMediaFormat DeprecatedLargeImage = new DeprecatedMediaFormat(32, "DeprecatedLargeImage", ZoomableFullscreenImageCompact);
 
         [Obsolete("Use ZoomableFullscreenImageRegular instead.")]
-        public static DeprecatedMediaFormat DeprecatedLargeImage2x = new DeprecatedMediaFormat(39, "DeprecatedLargeImage2x", ZoomableFullscreenImageCompact);
+        public static DeprecatedMediaFormat DeprecatedLargeImage2x = new DeprecatedMediaFormat(39, "DeprecatedLargeImage2x", ZoomableFullscreenImageRegular);
 
         [Obsolete("Use LogoCompact instead.")]
         public static DeprecatedMediaFormat DeprecatedLogo = new DeprecatedMediaFormat(42, "DeprecatedLogo", LogoCompact);
 
         [Obsolete("Use LogoRegular instead.")]
-        public static DeprecatedMediaFormat DeprecatedLogo2x = new DeprecatedMediaFormat(43, "DeprecatedLogo2x", LogoCompact);
+        public static DeprecatedMediaFormat DeprecatedLogo2x = new DeprecatedMediaFormat(43, "DeprecatedLogo2x", LogoRegular);
 
         [Obsolete("Use TableViewThumbnail instead.")]
         public static DeprecatedMediaFormat DeprecatedIosTableViewThumbnail = new DeprecatedMediaFormat(34, "DeprecatedIosTableViewThumbnail", TableViewThumbnail);

@@ -39,8 +39,8 @@ namespace Cydanor.Media.Tests
         {
             Assert.Same(CustomMediaFormat.LogoRegular, MediaFormat.FromId(49));
             var deprecated = Assert.IsType<DeprecatedMediaFormat>(MediaFormat.FromId(39));
-            Assert.Same(CustomMediaFormat.ZoomableFullscreenImageCompact, deprecated.NewFormat);
-            Assert.Same(DeviceType.Compact, deprecated.DeviceType);
+            Assert.Same(CustomMediaFormat.ZoomableFullscreenImageRegular, deprecated.NewFormat);
+            Assert.Same(DeviceType.Regular, deprecated.DeviceType);
 
             var mask = MediaFormat.MaskFromValues(new MediaFormat[] { MediaFormat.Original, CustomMediaFormat.Video1080pHq, CustomMediaFormat.TourGroupRowImage });
             Assert.Equal(new[] { 0, 38, 52 }, MediaFormat.IdsFromMask(mask));
@@ -59,6 +59,9 @@ namespace Cydanor.Media.Tests
             Assert.Equal(new MediaFormat[] { MediaFormat.Original, CustomMediaFormat.TopContentImageCompact, CustomMediaFormat.TopContentImageRegular, CustomMediaFormat.ZoomableFullscreenImageCompact, CustomMediaFormat.ZoomableFullscreenImageRegular },
                 CustomMediaSemantic.DestinationImage.Formats);
             Assert.True(CustomMediaSemantic.Background.AdminOnly);
+            // Each device class finds one background format of its own.
+            foreach (var (device, format) in new[] { (DeviceType.Compact, CustomMediaFormat.BackgroundCompact), (DeviceType.Regular, CustomMediaFormat.BackgroundRegular) })
+                Assert.Equal(new MediaFormat[] { format }, CustomMediaSemantic.Background.Formats.Where(f => f.DeviceType.Equals(device)));
         }
 
         [Fact]
