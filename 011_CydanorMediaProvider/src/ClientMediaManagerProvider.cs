@@ -7,8 +7,8 @@ using Fluid.FileSystem;
 namespace Cydanor.Media.Provider
 {
     /// <summary>
-    /// Caches managers in a plain dictionary, so concurrent calls to GetMediaManager can race on
-    /// the add.
+    /// Caches managers in a dictionary; GetMediaManager locks it, so concurrent calls for one
+    /// client share one manager.
     /// </summary>
     public class ClientMediaManagerProvider : IClientMediaManagerProvider
     {
@@ -30,14 +30,17 @@ namespace Cydanor.Media.Provider
 
         public IMediaManager GetMediaManager(Guid clientId)
         {
-            _mediaManagers.TryGetValue(clientId, out var mediaManager);
-            if (mediaManager == null)
+            lock (_mediaManagers)
             {
-                // Creating a MediaManager creates the client folder on disk if it is missing.
-                mediaManager = new MediaManager(GetMediasFolderForClient(clientId));
-                _mediaManagers.Add(clientId, mediaManager);
+                _mediaManagers.TryGetValue(clientId, out var mediaManager);
+                if (mediaManager == null)
+                {
+                    // Creating a MediaManager creates the client folder on disk if it is missing.
+                    mediaManager = new MediaManager(GetMediasFolderForClient(clientId));
+                    _mediaManagers.Add(clientId, mediaManager);
+                }
+                return mediaManager;
             }
-            return mediaManager;
         }
 
         public async Task DeleteAllMediasAsync()

@@ -21,18 +21,23 @@ namespace Cydanor.Media.Provider
 
         public async Task ImportAsync(FileInfo destinationFile)
         {
-            // A source already in the destination revision folder is not copied again; the release
+            // A source that already is the destination file is not copied again; the release
             // action still runs.
-            if (destinationFile.DirectoryName.Equals(_sourceFile.DirectoryName))
+            if (destinationFile.FullName.Equals(_sourceFile.FullName))
             {
                 _releaseAction?.Invoke();
                 return;
             }
 
-            await _sourceFile.CopyAsync(destinationFile);
-            // The release action runs only after a successful copy; if the copy throws it is
-            // skipped.
-            _releaseAction?.Invoke();
+            try
+            {
+                await _sourceFile.CopyAsync(destinationFile);
+            }
+            finally
+            {
+                // The release action runs whether the copy succeeds or throws.
+                _releaseAction?.Invoke();
+            }
         }
     }
 }

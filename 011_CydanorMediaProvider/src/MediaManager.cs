@@ -112,9 +112,9 @@ namespace Cydanor.Media.Provider
 
         public FileInfo Import(Guid id, int revision, int mediaFormatId, IImportSource importSource)
         {
-            // Blocks on the async import; ConfigureAwait(false) in ImportSafeAsync keeps the
-            // continuation off the caller's synchronization context.
-            return ImportSafeAsync(id, revision, mediaFormatId, importSource).Result;
+            // Blocks on the async import; Task.Run starts it off the caller's synchronization
+            // context, so none of its awaits waits for the blocked caller's thread.
+            return Task.Run(() => ImportSafeAsync(id, revision, mediaFormatId, importSource)).Result;
         }
 
         private async Task<FileInfo> ImportSafeAsync(Guid id, int revision, int mediaFormatId, IImportSource importSource)

@@ -21,16 +21,22 @@ namespace Cydanor.Media.Provider
 
         public async Task ImportAsync(FileInfo destinationFile)
         {
-            // A source already in the destination revision folder is not moved; the release action
+            // A source that already is the destination file is not moved; the release action
             // still runs.
-            if (destinationFile.DirectoryName.Equals(_sourceFile.DirectoryName))
+            if (destinationFile.FullName.Equals(_sourceFile.FullName))
             {
                 _releaseAction?.Invoke();
                 return;
             }
 
-            await _sourceFile.MoveAsync(destinationFile, true);
-            _releaseAction?.Invoke();
+            try
+            {
+                await _sourceFile.MoveAsync(destinationFile, true);
+            }
+            finally
+            {
+                _releaseAction?.Invoke();
+            }
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Custom.Media.Common;
 using Cydanor.Media.Models;
@@ -57,6 +58,32 @@ namespace Cydanor.Media.Tests
             Assert.Null(manager.GetFile(unknown, 0));
             Assert.Equal(-1, manager.GetLatestRevision(unknown));
             Assert.Equal(0, manager.GetMediaTotalSize(unknown, null));
+        }
+
+        [Fact]
+        public async Task ImportFromTheRevisionFolderAndFromAThreadWithASynchronizationContext()
+        {
+            var manager = new MediaManager(new DirectoryInfo(MediaDir));
+            var id = Guid.NewGuid();
+            var first = await manager.ImportAsync(id, 1, 44, new CopyFileImportSource(Source("a.jpg", "12345")));
+            // Another format of the same revision, copied from the file beside it.
+            await manager.ImportAsync(id, 1, 45, new CopyFileImportSource(first));
+            Assert.Equal(5, manager.GetMediaFormatSize(id, 1, 45));
+
+            // A UI thread blocked in Import runs nothing posted to its context.
+            var import = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new BlockedContext());
+                manager.Import(id, 2, 44, new CopyFileImportSource(Source("b.jpg", "123")));
+            }) { IsBackground = true };
+            import.Start();
+            Assert.True(import.Join(TimeSpan.FromSeconds(10)));
+            Assert.Equal(3, manager.GetMediaFormatSize(id, 2, 44));
+        }
+
+        private class BlockedContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) { }
         }
 
         [Fact]
@@ -130,6 +157,28 @@ namespace Cydanor.Media.Tests
             var provider = new ClientMediaManagerProvider(new DirectoryInfo(MediaDir));
             var client = Guid.NewGuid();
             Assert.Same(provider.GetMediaManager(client), provider.GetMediaManager(client));
+            // Two threads asking at once for each new client get the one manager of that client.
+            var clients = Enumerable.Range(0, 200).Select(_ => Guid.NewGuid()).ToList();
+            var arrived = 0;
+            List<IMediaManager> Ask()
+            {
+                try
+                {
+                    return clients.Select((c, k) =>
+                    {
+                        Interlocked.Increment(ref arrived);
+                        while (Volatile.Read(ref arrived) < 2 * (k + 1)) { }
+                        return provider.GetMediaManager(c);
+                    }).ToList();
+                }
+                finally
+                {
+                    // A thread that ends, or throws, lets the other go on.
+                    Interlocked.Add(ref arrived, 1000);
+                }
+            }
+            var managers = await Task.WhenAll(Task.Run(Ask), Task.Run(Ask));
+            Assert.All(managers, m => Assert.Equal(managers[0], m));
             Assert.True(Directory.Exists(Path.Combine(MediaDir, client.ToString())));
 
             await provider.DeleteAllMediasAsync();
