@@ -188,8 +188,8 @@ namespace Cydanor.Media.ViewModels
 
 		public List<NodeViewModel> GetDescendantsIncludingSelf(bool excludeInvisible = false, Predicate<NodeViewModel> predicate = null)
 		{
-			// Self comes last, after all descendants.
-			return GetDescendants(excludeInvisible, predicate).Concat(new List<NodeViewModel> { this }).ToList();
+			// Self comes last, after all descendants, when it matches the predicate.
+			return GetDescendants(excludeInvisible, predicate).Concat(new List<NodeViewModel> { this }.Where(n => predicate == null || predicate(n))).ToList();
 		}
 
 		public List<T> GetDescendantsIncludingSelf<T>(bool excludeInvisible = false, Predicate<T> predicate = null) where T : NodeViewModel
@@ -199,7 +199,7 @@ namespace Cydanor.Media.ViewModels
 
 		/// <summary>
 		/// Descendants are always taken from this instance; the given node only decides whether it
-		/// is appended, and it is added only if it is of type T.
+		/// is appended, and it is added only if it is of type T and matches the predicate.
 		/// </summary>
 		public List<T> GetDescendantsIncludingSelf<T>(NodeViewModel nodeViewModel, bool excludeInvisible = false, Predicate<T> predicate = null) where T : NodeViewModel
 		{
@@ -207,7 +207,7 @@ namespace Cydanor.Media.ViewModels
 
 			var node = nodeViewModel as T;
 
-			if (node != null)
+			if (node != null && (predicate == null || predicate(node)))
 			{
 				descendants.Add(node);
 			}

@@ -64,8 +64,8 @@ namespace Cydanor.Media.ViewModels
 			double seconds;
 
 			// Plain numbers are seconds, read with invariant culture, so "90.5" is 90.5 seconds
-			// whatever the UI culture.
-			if (double.TryParse(text, NumberStyles.Any, CultureInfo.InvariantCulture, out seconds))
+			// whatever the UI culture; a comma is no separator, so "1,5" is malformed.
+			if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
 			{
 				return TimeSpan.FromSeconds(seconds);
 			}
@@ -75,14 +75,15 @@ namespace Cydanor.Media.ViewModels
 				throw new FormatException("Malformed time span: '{0}' in node: {1}".Formatted(text, model.Node.DisplayTitle));
 			}
 
-			// Only the first two parts are read, so "1:30" gives 90 seconds and "1:30:15" also
-			// gives 90, with the third part ignored.
+			// The last two parts are minutes and seconds, a third before them hours, so "1:30"
+			// gives 90 seconds and "1:30:15" gives 5415.
 			var hhNmm = text.Split(':');
 
-			var minutes = double.Parse(hhNmm[0], CultureInfo.InvariantCulture);
-			seconds = double.Parse(hhNmm[1], CultureInfo.InvariantCulture);
+			var hours = hhNmm.Length > 2 ? double.Parse(hhNmm[0], NumberStyles.Float, CultureInfo.InvariantCulture) : 0;
+			var minutes = double.Parse(hhNmm[hhNmm.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture);
+			seconds = double.Parse(hhNmm[hhNmm.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture);
 
-			return TimeSpan.FromSeconds(minutes * 60 + seconds);
+			return TimeSpan.FromSeconds((hours * 60 + minutes) * 60 + seconds);
 		}
 	}
 }

@@ -46,6 +46,7 @@ namespace Cydanor.Media.Tests
             Assert.Same(_b1, _root.GetDescendant(_b1.Node.Id));
             Assert.Null(_a.GetDescendant(_b1.Node.Id));
             Assert.Same(_root, _root.GetDescendantIncludingSelf(_root.Node.Id));
+            Assert.Null(_a.GetDescendantIncludingSelf(_b1.Node.Id));
             Assert.Same(_root, _root.GetDescendantsIncludingSelf().Last());
 
             Assert.Same(_b, _b1.GetAncestor<FolderViewModel>());
@@ -103,18 +104,21 @@ namespace Cydanor.Media.Tests
         }
 
         [Fact]
-        public void TimeSpansReadSecondsOrMinutesAndSeconds()
+        public void TimeSpansReadSecondsOrHoursMinutesAndSeconds()
         {
             _a.Node.Texts.Add(Env.Text(TextSemantic.Subtitle, " 90.5 "));
             _a.Node.Texts.Add(Env.Text(TextSemantic.Description, "10\n\n1:30:15\r\n"));
             _b.Node.Texts.Add(Env.Text(TextSemantic.Subtitle, "soon"));
+            _b.Node.Texts.Add(Env.Text(TextSemantic.Description, "1,5"));
 
             Assert.Equal(TimeSpan.FromSeconds(90.5), _a.GetTimeSpan(TextSemantic.Subtitle));
-            Assert.Equal(new List<TimeSpan> { TimeSpan.FromSeconds(10), TimeSpan.FromSeconds(90) }, _a.GetTimeSpans(TextSemantic.Description));
+            Assert.Equal(new List<TimeSpan> { TimeSpan.FromSeconds(10), TimeSpan.FromSeconds(5415) }, _a.GetTimeSpans(TextSemantic.Description));
             Assert.Null(_a.GetOptionalTimeSpan(TextSemantic.Title));
             Assert.Null(_a.GetTimeSpans(TextSemantic.Title));
             Assert.Throws<Exception>(() => _a.GetTimeSpan(TextSemantic.Title));
             Assert.Throws<FormatException>(() => _b.GetTimeSpan(TextSemantic.Subtitle));
+            // A decimal comma is no thousands separator: "1,5" is not 15 seconds.
+            Assert.Throws<FormatException>(() => _b.GetTimeSpans(TextSemantic.Description));
         }
     }
 }
