@@ -18,12 +18,12 @@ namespace Cydanor.Media.Loading
 		
 		private static readonly ILogger s_log = LoggerManager.GetLogger<BatchDownloader>();
 		
-		private readonly IMediaImporter provider;
+		private readonly IMediaImporter _mediaImporter;
 
 		public BatchDownloader(DeviceType deviceType)
 		{
 			_deviceType = deviceType;
-			provider = Fluid.Common.GlobalContainer.GetInstance<IMediaImporter>();
+			_mediaImporter = Fluid.Common.GlobalContainer.GetInstance<IMediaImporter>();
 		}
 
 		/// <summary>
@@ -127,7 +127,7 @@ namespace Cydanor.Media.Loading
 		{
 			string message = string.Format("Batch Downloading Media {0} ({1})", media.Id, format.Name);
 			ReportProgress(progress, message, ratio);
-			var res = await provider.GetFileAsync(media, format);
+			await _mediaImporter.GetFileAsync(media, format);
 			return true;
 		}
 		
