@@ -93,14 +93,12 @@ namespace Cydanor.Media.Loading
             }
             catch (MediaServerAccessException)
             {
-                string result = "Login was refused by the server";
-                ReportProgress(progress, result);
+                ReportProgress(progress, "Login was refused by the server");
                 throw;
             }
             catch (HttpRequestException)
             {
-                string result = "HTTP error, retrying update";
-                ReportProgress(progress, result);
+                ReportProgress(progress, "HTTP error, retrying update");
                 if (!loadExistingOnFailure)
                 {
                     throw;
@@ -109,8 +107,7 @@ namespace Cydanor.Media.Loading
             }
             catch (Exception e)
             {
-                string result = "Could not load client data ({0})".Formatted(e.GetType().Name);
-                ReportProgress(progress, result);
+                ReportProgress(progress, "Could not load client data ({0})".Formatted(e.GetType().Name));
                 newFile.Delete();
                 throw;
             }
