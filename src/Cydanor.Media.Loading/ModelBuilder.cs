@@ -48,7 +48,7 @@ namespace Cydanor.Media.Loading
 			{
 				// Only direct children of the client are filtered; deeper nodes follow their kept
 				// parent.
-				clientNode.Children = clientNode.Children.Where(children => requiredModules.Contains(children.Id)).ToList();
+				clientNode.Children = clientNode.Children.Where(child => requiredModules.Contains(child.Id)).ToList();
 			}
 
 			var client = CreateViewModelForNodeTree(clientNode);
