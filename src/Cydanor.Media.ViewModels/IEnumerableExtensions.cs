@@ -22,9 +22,9 @@ namespace Cydanor.Media.ViewModels
 					var currentLanguage = GlobalContainer.GetInstance<ILocalization>().CurrentLanguage;
 
 					var hasMatchingLanguage = media.Language == currentLanguage || (fallback && media.Language == Language.Neutral);
-					var hasMatchingMediaFormat = media.MediaType == mediaType;
+					var hasMatchingMediaType = media.MediaType == mediaType;
 
-					return hasMatchingLanguage && hasMatchingMediaFormat;
+					return hasMatchingLanguage && hasMatchingMediaType;
 				})
 				.ToList();
 		}
