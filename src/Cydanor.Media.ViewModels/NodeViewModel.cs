@@ -157,7 +157,7 @@ namespace Cydanor.Media.ViewModels
 
 		private List<T> GetDescendants<T>(NodeViewModel nodeViewModel, bool excludeInvisible = false, Predicate<T> predicate = null) where T : NodeViewModel
 		{
-			Func<NodeViewModel, bool> func = c =>
+			Func<NodeViewModel, bool> isMatch = c =>
 			{
 				var correctType = c is T;
 
@@ -172,7 +172,7 @@ namespace Cydanor.Media.ViewModels
 			};
 
 			var descendants = nodeViewModel.AllChildren
-				.Where(func)
+				.Where(isMatch)
 				.Cast<T>()
 				.ToList();
 
