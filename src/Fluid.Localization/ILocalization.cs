@@ -40,7 +40,7 @@ namespace Fluid.Localization
         bool IsMultilingual { get; }
 
         /// <summary>
-        /// Switches the type of the localization.
+        /// Switches to the default language.
         /// </summary>
         void SwitchToDefaultLanguage();
 

@@ -135,7 +135,7 @@ namespace Fluid.Localization
 
 
         /// <summary>
-        /// Called when current language is about to change.
+        /// Called when the current language has changed.
         /// </summary>
         /// <param name="oldValue">The old value.</param>
         /// <param name="newValue">The new value.</param>
