@@ -99,7 +99,7 @@ namespace Fluid.Common
     /// comparison.
     /// </summary>
     public static bool IsAlmostEqualTo(this double value, double otherValue) =>
-      value.IsAlmostEqualTo(otherValue, 1E-07);
+      value.IsAlmostEqualTo(otherValue, Epsilon);
 
     public static bool IsAlmostEqualTo(this double value, double otherValue, double epsilon) =>
       Math.Abs(value - otherValue) <= epsilon;
@@ -127,7 +127,7 @@ namespace Fluid.Common
       min < max ? value >= min && value <= max : value >= max && value <= min;
 
     public static bool IsAlmostWithin(this double value, double min, double max) =>
-      value.IsAlmostWithin(min, max, 1E-07);
+      value.IsAlmostWithin(min, max, Epsilon);
 
     /// <summary>
     /// Epsilon widens the range on both sides.
