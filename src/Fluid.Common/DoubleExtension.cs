@@ -76,8 +76,8 @@ namespace Fluid.Common
     /// </summary>
     public static double Wrap(this double value, double from, double to)
     {
-      double num = value.Ratio(from, to);
-      return (num - Math.Floor(num)).Interpolate(from, to);
+      double ratio = value.Ratio(from, to);
+      return (ratio - Math.Floor(ratio)).Interpolate(from, to);
     }
 
     /// <summary>
