@@ -70,14 +70,14 @@ namespace Fluid.Common {
             // A child may be a single object or a collection of them. Children of any other type
             // are skipped.
             foreach (var child in GetNotificationConsolidationChildren()) {
-                var n = child as NotifyPropertyChangedBase;
-                if (n != null) {
-                    result.AddChild(n.ConsolidateNotifications(description));
+                var childNotifier = child as NotifyPropertyChangedBase;
+                if (childNotifier != null) {
+                    result.AddChild(childNotifier.ConsolidateNotifications(description));
                 }
-                var numberDict = child as IEnumerable<NotifyPropertyChangedBase>;
-                if (numberDict != null) {
-                    foreach (var d in numberDict) {
-                        result.AddChild(d.ConsolidateNotifications(description));
+                var childNotifiers = child as IEnumerable<NotifyPropertyChangedBase>;
+                if (childNotifiers != null) {
+                    foreach (var notifier in childNotifiers) {
+                        result.AddChild(notifier.ConsolidateNotifications(description));
                     }
                 }
             }
