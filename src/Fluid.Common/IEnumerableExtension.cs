@@ -16,13 +16,13 @@ namespace Fluid.Common
         /// </summary>
         public static IEnumerable<IEnumerable<T>> Paged<T>(this IEnumerable<T> source, int itemsPerPage)
         {
-            var l = source.ToList();
+            var list = source.ToList();
             var index = 0;
-            while (index < l.Count)
+            while (index < list.Count)
             {
-                var count = Math.Min(itemsPerPage, l.Count - index);
+                var count = Math.Min(itemsPerPage, list.Count - index);
                 var page = new T[count];
-                l.CopyTo(index, page, 0, count);
+                list.CopyTo(index, page, 0, count);
                 index += count;
                 yield return page;
             }
