@@ -342,9 +342,9 @@ namespace Fluid.Common
                 {
                     action(i);
                 }
-                catch (Exception c)
+                catch (Exception ex)
                 {
-                    onException?.Invoke(i, c);
+                    onException?.Invoke(i, ex);
                 }
             }
         }
