@@ -22,21 +22,21 @@ namespace Fluid.Common
     /// are ordered by the inheritance depth of the declaring type, so base-class members come
     /// first. OrderBy is stable, so within one level the lookup order is kept.
     /// </summary>
-    public static T[] All => ObjectEnum<T>._all ?? (ObjectEnum<T>._all = ((IEnumerable<FieldInfo>) TypeExtension.GetPublicStaticFields(ObjectEnum<T>._concreteType))
-      .Where<FieldInfo>((Func<FieldInfo, bool>) (f => typeof (T).GetTypeInfo().IsAssignableFrom(f.FieldType.GetTypeInfo())))
-      .OrderBy<FieldInfo, int>((Func<FieldInfo, int>) (f => ObjectEnum<T>.GetInheritanceDepth(f.DeclaringType)))
-      .Select<FieldInfo, object>((Func<FieldInfo, object>) (p => p.GetValue((object) null)))
-      .Cast<T>().ToArray<T>());
+    public static T[] All => ObjectEnum<T>._all ?? (ObjectEnum<T>._all = TypeExtension.GetPublicStaticFields(ObjectEnum<T>._concreteType)
+      .Where(f => typeof (T).GetTypeInfo().IsAssignableFrom(f.FieldType.GetTypeInfo()))
+      .OrderBy(f => ObjectEnum<T>.GetInheritanceDepth(f.DeclaringType))
+      .Select(p => p.GetValue(null))
+      .Cast<T>().ToArray());
 
     /// <summary>
     /// Keeps fields declared on TDownTo or on one of its base types. Not cached, so each call
     /// reflects again.
     /// </summary>
-    public static T[] AllDownTo<TDownTo>() => ((IEnumerable<FieldInfo>) TypeExtension.GetPublicStaticFields(typeof (TDownTo))).Where<FieldInfo>((Func<FieldInfo, bool>) (f => f.DeclaringType.GetTypeInfo().IsAssignableFrom(typeof (TDownTo).GetTypeInfo()) && typeof (T).GetTypeInfo().IsAssignableFrom(f.FieldType.GetTypeInfo()))).OrderBy<FieldInfo, int>((Func<FieldInfo, int>) (f => ObjectEnum<T>.GetInheritanceDepth(f.DeclaringType))).Select<FieldInfo, object>((Func<FieldInfo, object>) (p => p.GetValue((object) null))).Cast<T>().ToArray<T>();
+    public static T[] AllDownTo<TDownTo>() => TypeExtension.GetPublicStaticFields(typeof (TDownTo)).Where(f => f.DeclaringType.GetTypeInfo().IsAssignableFrom(typeof (TDownTo).GetTypeInfo()) && typeof (T).GetTypeInfo().IsAssignableFrom(f.FieldType.GetTypeInfo())).OrderBy(f => ObjectEnum<T>.GetInheritanceDepth(f.DeclaringType)).Select(p => p.GetValue(null)).Cast<T>().ToArray();
     /// <summary>
     /// No ordering by depth and no caching, unlike All.
     /// </summary>
-    public static T[] AllDeclaredBy<TOwner>() => ((IEnumerable<FieldInfo>) TypeExtension.GetPublicStaticFields(typeof (TOwner))).Where<FieldInfo>((Func<FieldInfo, bool>) (f => typeof (T).GetTypeInfo().IsAssignableFrom(f.FieldType.GetTypeInfo()))).Select<FieldInfo, object>((Func<FieldInfo, object>) (p => p.GetValue((object) null))).Cast<T>().ToArray<T>();
+    public static T[] AllDeclaredBy<TOwner>() => TypeExtension.GetPublicStaticFields(typeof (TOwner)).Where(f => typeof (T).GetTypeInfo().IsAssignableFrom(f.FieldType.GetTypeInfo())).Select(p => p.GetValue(null)).Cast<T>().ToArray();
 
     /// <summary>
     /// One shared empty array. Callers must not rely on getting a fresh instance.
@@ -71,13 +71,13 @@ namespace Fluid.Common
     private static void InitializeInternal(Type type)
     {
       TypeInfo typeInfo = type.GetTypeInfo();
-      if (typeInfo.BaseType != (Type) null)
+      if (typeInfo.BaseType != null)
       {
         ObjectEnum<T>.InitializeInternal(typeInfo.BaseType);
         if (typeInfo.BaseType.GetTypeInfo().IsGenericType)
           ObjectEnum<T>._baseType = type;
       }
-      ((IEnumerable<MethodInfo>) type.GetRuntimeMethods()).FirstOrDefault<MethodInfo>((Func<MethodInfo, bool>) (m => m.Name == "Initialize" && m.IsStatic && !m.IsPublic))?.Invoke((object) null, (object[]) null);
+      type.GetRuntimeMethods().FirstOrDefault(m => m.Name == "Initialize" && m.IsStatic && !m.IsPublic)?.Invoke(null, null);
     }
 
     /// <summary>
@@ -86,7 +86,7 @@ namespace Fluid.Common
     private static int GetInheritanceDepth(Type type)
     {
       TypeInfo typeInfo = type.GetTypeInfo();
-      return !(typeInfo.BaseType != (Type) null) ? 0 : ObjectEnum<T>.GetInheritanceDepth(typeInfo.BaseType) + 1;
+      return typeInfo.BaseType == null ? 0 : ObjectEnum<T>.GetInheritanceDepth(typeInfo.BaseType) + 1;
     }
   }
 }
