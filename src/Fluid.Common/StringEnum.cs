@@ -13,6 +13,6 @@ namespace Fluid.Common
     /// Cached on first access. Only fields typed exactly string are kept, and a field holding null
     /// contributes null.
     /// </summary>
-    public static string[] All => StringEnum<T>._all ?? (StringEnum<T>._all = ((IEnumerable<FieldInfo>) ((IEnumerable<FieldInfo>) TypeExtension.GetPublicStaticFields(typeof (T))).Where<FieldInfo>((Func<FieldInfo, bool>) (p => p.FieldType == typeof (string)))).Select<FieldInfo, object>((Func<FieldInfo, object>) (f => f.GetValue((object) null))).Cast<string>().ToArray<string>());
+    public static string[] All => StringEnum<T>._all ?? (StringEnum<T>._all = TypeExtension.GetPublicStaticFields(typeof (T)).Where(p => p.FieldType == typeof (string)).Select(f => f.GetValue(null)).Cast<string>().ToArray());
   }
 }
