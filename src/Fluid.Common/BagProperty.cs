@@ -19,19 +19,19 @@ namespace Fluid.Common
       this.Name = name;
       // The default is boxed once and shared. Any bag without an entry for this property returns
       // that same object.
-      this.DefaultValue = (object) defaultValue;
+      this.DefaultValue = defaultValue;
     }
 
     /// <summary>
     /// Throws InvalidCastException if the untyped Bag.SetValue stored a value of another type under
     /// this property.
     /// </summary>
-    public T Get(Bag bag) => (T) bag.GetValue((BagProperty) this);
+    public T Get(Bag bag) => (T) bag.GetValue(this);
 
-    public void Set(Bag bag, T value) => bag.SetValue((BagProperty) this, (object) value);
+    public void Set(Bag bag, T value) => bag.SetValue(this, value);
 
-    public void Clear(Bag bag) => bag.ClearValue((BagProperty) this);
+    public void Clear(Bag bag) => bag.ClearValue(this);
 
-    public bool HasValue(Bag bag) => bag.HasValue((BagProperty) this);
+    public bool HasValue(Bag bag) => bag.HasValue(this);
   }
 }
