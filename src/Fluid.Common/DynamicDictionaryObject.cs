@@ -10,7 +10,7 @@ namespace Fluid.Common
 
     public DynamicDictionaryObject(bool allowUndefined = true) => this._allowUndefined = allowUndefined;
 
-    public override IEnumerable<string> GetDynamicMemberNames() => (IEnumerable<string>) this._values.Keys;
+    public override IEnumerable<string> GetDynamicMemberNames() => this._values.Keys;
 
     /// <summary>
     /// If allowUndefined is set, reading a member that was never set succeeds and yields null.
