@@ -27,8 +27,8 @@ namespace Fluid.Common
       // no accessible set accessor.
       return new PropertyAccessExpressionInfo<T, U>()
       {
-        Getter = (Func<T, U>) (t => (U) propertyInfo.GetValue((object) t, (object[]) null)),
-        Setter = (Action<T, U>) ((t, u) => propertyInfo.SetValue((object) t, (object) u, (object[]) null)),
+        Getter = t => (U) propertyInfo.GetValue(t, null),
+        Setter = (t, u) => propertyInfo.SetValue(t, u, null),
         PropertyInfo = propertyInfo
       };
     }
