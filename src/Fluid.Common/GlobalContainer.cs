@@ -69,7 +69,7 @@ namespace Fluid.Common
     {
       GlobalContainer.AssertThatWithFuncIsNotNull();
       return new DependencyOverride(GlobalContainer.s_getInstanceWithExtraDependency, typeof (T),
-        (object) dependencyOverride);
+        dependencyOverride);
     }
 
     public static DependencyOverride With(Type dependencyType, object dependencyInstance)
