@@ -50,8 +50,8 @@ namespace Cydanor.Media.Models
 
         public bool IsDeletable => DomainSemantic.IsDeletable ?? Semantic.IsDeletable;
         /// <summary>
-        /// Parses as (Semantic.IsManageable ?? Parent == null) || Parent.IsManageable, so a parent
-        /// that is manageable makes this node manageable even when its own semantic says false.
+        /// Parses as Semantic.IsManageable ?? (Parent == null || Parent.IsManageable), so the node's
+        /// own semantic decides when it says true or false; only a null leaves it to the parent.
         /// </summary>
         public bool IsManageable => Semantic.IsManageable ?? Parent == null || Parent.IsManageable;
 
