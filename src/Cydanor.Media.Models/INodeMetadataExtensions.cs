@@ -33,8 +33,7 @@ namespace Cydanor.Media.Models
             if (globalMetadata != null)
                 return globalMetadata;
 
-            var anyMetadata = metadatas.FirstOrDefault(m => m.HasValue);
-            return anyMetadata;
+            return metadatas.FirstOrDefault(m => m.HasValue);
         }
     }
 }
