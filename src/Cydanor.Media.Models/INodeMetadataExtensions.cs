@@ -27,8 +27,8 @@ namespace Cydanor.Media.Models
             if (matchingMetadata != null || !fallback)
                 return matchingMetadata;
 
-            // Fallback order: exact language, then language-neutral entries (null language), then
-            // any language with a value.
+            // Fallback order: exact language, then entries without a language (a null Language, not
+            // Language.Neutral), then any language with a value.
             var globalMetadata = metadatas.FirstOrDefault(m => m.Language == null && m.HasValue);
             if (globalMetadata != null)
                 return globalMetadata;
