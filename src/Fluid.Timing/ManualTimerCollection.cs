@@ -33,11 +33,7 @@ namespace Fluid.Timing
 
         public ITimer Start(Time interval, bool autoRestart, System.Action action)
         {
-            Common.Wrapper<ManualTimer> wrapper = new Common.Wrapper<ManualTimer>();
-
             ManualTimer manualTimer = new ManualTimer(interval, autoRestart, action);
-
-            wrapper.Value = manualTimer;
 
             _timers.Add(manualTimer);
 
