@@ -92,7 +92,7 @@ namespace Fluid.Sequencing
                 }
 
                 // Replaces the time-out for the next wait only; null falls back to DefaultTimeOut.
-                _nextTimeOut = timeOut.HasValue ? (TimeSpan)timeOut.GetValueOrDefault() : (TimeSpan?)null;
+                _nextTimeOut = timeOut;
 
                 _pauseEvent.Reset();
                 Log(StringExtension.Formatted("Paused with handle '{0}' ({1} total)", description, _pauseHandles.Count));
@@ -229,7 +229,7 @@ namespace Fluid.Sequencing
             if (!_processing)
             {
                 _processing = true;
-                Task.Run(new Func<Task>(ProcessQueue));
+                Task.Run(ProcessQueue);
                 Log("Started processing tasks");
             }
         }
@@ -387,7 +387,7 @@ namespace Fluid.Sequencing
                 lock (_lock)
                 {
                     var currentCount = _currentTask != null ? _currentTask.CountValue : 0;
-                    return _tasks.Sum(t => t.CountValue) + (currentCount);
+                    return _tasks.Sum(t => t.CountValue) + currentCount;
                 }
             }
         }

@@ -182,7 +182,7 @@ namespace Fluid.Sequencing
 
         public static void DoDispose(this ISequencer sequencer, IDisposable disposable)
         {
-            sequencer.Do(new Action(disposable.Dispose));
+            sequencer.Do(disposable.Dispose);
         }
 
         public static void DoRelease(this ISequencer sequencer, IHandle handle)

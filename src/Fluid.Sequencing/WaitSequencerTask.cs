@@ -36,7 +36,7 @@ namespace Fluid.Sequencing
 			Handle = new Handle(() => _waitFinishedEvent?.Set(), "Wait");
 			// The null-conditional Set covers a delay that finishes after the finally block has
 			// cleared the field.
-			Task.Delay((TimeSpan)Duration).ContinueWith(task => _waitFinishedEvent?.Set());
+			Task.Delay(Duration).ContinueWith(task => _waitFinishedEvent?.Set());
 			try
 			{
 				// This blocks the calling thread until Duration passes or Handle is released; it does
