@@ -247,7 +247,7 @@ namespace Fluid.Sequencing
             }
 
             // Captured by the closure; assigned by DoMark below before the queued action can run.
-            MarkerSequencerTask markerSequencer = null;
+            MarkerSequencerTask marker = null;
             sequencer.Do(() =>
             {
                 var collectingSequencer = new CollectingSequencer(sequencer);
@@ -255,11 +255,11 @@ namespace Fluid.Sequencing
 
                 var parallel = new ParallelSequencerTask(sequencer);
                 parallel.Tasks = collectingSequencer.Tasks;
-                parallel.Target = Target.After(markerSequencer);
+                parallel.Target = Target.After(marker);
                 sequencer.Do(parallel);
             });
 
-            markerSequencer = sequencer.DoMark("DoParallel");
+            marker = sequencer.DoMark("DoParallel");
         }
 
         public static void DoSideSequence(this ISequencer sequencer, Action<ISequencer> action)
