@@ -29,7 +29,7 @@ namespace Renlavel.Android.Activities
 
             // Declaring UTF-8 in both the MIME type and encoding keeps non-ASCII text intact; with a
             // base URL the HTML is not read as URL-encoded, so '%' and '#' show as written.
-            DescriptionWebView.LoadDataWithBaseURL(null, ViewModel.PlanYourVisiDetailstHtml, "text/html; charset=utf-8", "utf-8", null);
+            DescriptionWebView.LoadDataWithBaseURL(null, ViewModel.PlanYourVisitDetailsHtml, "text/html; charset=utf-8", "utf-8", null);
             DescriptionWebView.SetBackgroundColor(Color.Transparent);
         }
     }

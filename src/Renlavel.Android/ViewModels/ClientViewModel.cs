@@ -76,7 +76,7 @@ namespace Renlavel.Android.ViewModels
 		}
 
 		[Localizable]
-		public virtual string PlanYourVisiDetailstHtml
+		public virtual string PlanYourVisitDetailsHtml
 			=> Node.GetString(CustomTextSemantic.PlanYourVisitDetails) ?? "<p>No Description Provided</p>";
 		
 		[Localizable]
