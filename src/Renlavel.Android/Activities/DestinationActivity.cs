@@ -32,7 +32,7 @@ namespace Renlavel.Android.Activities
             var blocks = base.MakeImplicitBlocks();
 
             var nameBlock = new TextBlock(this, Resources.GetInteger(Resource.Integer.text_block_text_size));
-            nameBlock.SetContent(ViewModel.DestinationNamehtml);
+            nameBlock.SetContent(ViewModel.DestinationNameHtml);
             blocks.Add(nameBlock);
 
             return blocks;

@@ -22,7 +22,7 @@ namespace Renlavel.Android.ViewModels
         }
 
         [Localizable]
-        public virtual string DestinationNamehtml
+        public virtual string DestinationNameHtml
         {
             get
             {
