@@ -8,26 +8,26 @@ using Custom.Media.Common;
 namespace Renlavel.Android.Loading
 {
     /// <summary>
-    /// Each node semantic maps to one view model type. The custom semantic values are cast into
-    /// NodeSemantic, so their numbers must not clash with the built-in ones such as Client.
+    /// Each node semantic maps to one view model type. The custom semantic values are NodeSemantic
+    /// values too, so their numbers must not clash with the built-in ones such as Client.
     /// </summary>
     public class CustomNodeViewModelFactory : NodeViewModelFactory
     {
         public CustomNodeViewModelFactory()
         {
             this.Map<ClientViewModel>(NodeSemantic.Client);
-            this.Map<TourGroupViewModel>((NodeSemantic)CustomNodeSemantic.TourGroup);
-            this.Map<TourViewModel>((NodeSemantic)CustomNodeSemantic.Tour);
-            this.Map<ItemViewModel>((NodeSemantic)CustomNodeSemantic.Details);
-            this.Map<DestinationViewModel>((NodeSemantic)CustomNodeSemantic.Destination);
-            this.Map<QuestionViewModel>((NodeSemantic)CustomNodeSemantic.Question);
-            this.Map<QuestionAnswersViewModel>((NodeSemantic)CustomNodeSemantic.QuestionAnswers);
-            this.Map<QuestionBadAnswerViewModel> ((NodeSemantic)CustomNodeSemantic.QuestionBadAnswer);
-            this.Map<QuestionGoodAnswerViewModel>((NodeSemantic)CustomNodeSemantic.QuestionGoodAnswer);
-            this.Map<GalleryBlockViewModel>((NodeSemantic)CustomNodeSemantic.GalleryBlock);
-            this.Map<TextBlockViewModel>((NodeSemantic)CustomNodeSemantic.TextBlock);
-            this.Map<MediaBlockViewModel>((NodeSemantic)CustomNodeSemantic.MediaBlock);
-            this.Map<GalleryItemViewModel>((NodeSemantic)CustomNodeSemantic.GalleryItem);
+            this.Map<TourGroupViewModel>(CustomNodeSemantic.TourGroup);
+            this.Map<TourViewModel>(CustomNodeSemantic.Tour);
+            this.Map<ItemViewModel>(CustomNodeSemantic.Details);
+            this.Map<DestinationViewModel>(CustomNodeSemantic.Destination);
+            this.Map<QuestionViewModel>(CustomNodeSemantic.Question);
+            this.Map<QuestionAnswersViewModel>(CustomNodeSemantic.QuestionAnswers);
+            this.Map<QuestionBadAnswerViewModel> (CustomNodeSemantic.QuestionBadAnswer);
+            this.Map<QuestionGoodAnswerViewModel>(CustomNodeSemantic.QuestionGoodAnswer);
+            this.Map<GalleryBlockViewModel>(CustomNodeSemantic.GalleryBlock);
+            this.Map<TextBlockViewModel>(CustomNodeSemantic.TextBlock);
+            this.Map<MediaBlockViewModel>(CustomNodeSemantic.MediaBlock);
+            this.Map<GalleryItemViewModel>(CustomNodeSemantic.GalleryItem);
         }
     }
 }

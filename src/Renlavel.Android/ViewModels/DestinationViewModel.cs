@@ -18,7 +18,7 @@ namespace Renlavel.Android.ViewModels
         [Localizable]
         public virtual string DestinationName
         {
-            get { return Node.GetString((TextSemantic)CustomTextSemantic.DestinationName); }
+            get { return Node.GetString(CustomTextSemantic.DestinationName); }
         }
 
         [Localizable]
@@ -26,7 +26,7 @@ namespace Renlavel.Android.ViewModels
         {
             get
             {
-                string title = Node.GetString((TextSemantic)CustomTextSemantic.DestinationName);
+                string title = Node.GetString(CustomTextSemantic.DestinationName);
                 return !string.IsNullOrEmpty(title) ?
                     "<p style='font-size:18px;font-weight: bold;text-align:center;'>" + title.TrimEnd('\r', '\n') + "</p>" :
                     "<p></p>";
@@ -45,7 +45,7 @@ namespace Renlavel.Android.ViewModels
         /// </summary>
         private Task<Uri> GetMainMediaPreviewFile()
         {
-            if (Node.GetMedia((MediaSemantic)CustomMediaSemantic.DestinationImage) == null)
+            if (Node.GetMedia(CustomMediaSemantic.DestinationImage) == null)
             {
                 return null;
             }
@@ -62,7 +62,7 @@ namespace Renlavel.Android.ViewModels
         /// </summary>
         private Task<Uri> GetMainMediaFile()
         {
-            if (Node.GetMedia((MediaSemantic)CustomMediaSemantic.DestinationImage) == null)
+            if (Node.GetMedia(CustomMediaSemantic.DestinationImage) == null)
             {
                 return null;
             }

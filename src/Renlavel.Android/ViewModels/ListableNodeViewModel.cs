@@ -60,7 +60,7 @@ namespace Renlavel.Android.ViewModels
             get {
                     // An external image, when present, takes priority over the node's default
                     // media for the list thumbnail.
-                    if (Node.GetMedia((MediaSemantic)CustomMediaSemantic.ExternalImage) != null)
+                    if (Node.GetMedia(CustomMediaSemantic.ExternalImage) != null)
                     {
                         return this.GetFileAsync(CustomMediaSemantic.ExternalImage, CustomMediaFormat.TableViewThumbnail); 
                     }

@@ -52,7 +52,7 @@ namespace Renlavel.Android.ViewModels
         {
             get
             {
-                var urlString = Node.GetString((TextSemantic)CustomTextSemantic.YouTubeVideoUrl);
+                var urlString = Node.GetString(CustomTextSemantic.YouTubeVideoUrl);
 
                 return urlString == null ? null : new Uri(urlString);
             }
