@@ -50,7 +50,7 @@ namespace Renlavel.Android.ViewModels
 			{
 				var description = Node.GetString(TextSemantic.Description);
 				// Unlike ItemViewModel, a missing description stays null here.
-				return description == null ? (ISpanned)null : HtmlHelper.FromHtmlCompat(description);
+				return description == null ? null : HtmlHelper.FromHtmlCompat(description);
 			}
 		}
 

@@ -26,7 +26,7 @@ namespace Renlavel.Android.ViewModels
 			get
 			{
 				var description = Node.GetString(CustomTextSemantic.GalleryItemDescription);
-				return description == null ? (ISpanned)null : HtmlHelper.FromHtmlCompat(description);
+				return description == null ? null : HtmlHelper.FromHtmlCompat(description);
 			}
 		}
 

@@ -186,7 +186,7 @@ namespace Renlavel.Android.Views
                     Marker m = _map.AddMarker(options);
                     m.Title = viewModel.Node.DisplayTitle;
                     m.Snippet = Resources.GetText(Resource.String.tap_for_more_info);
-                    _index.Add(m, (RenlavelNodeViewModel) viewModel);
+                    _index.Add(m, viewModel);
                     m.SetIcon(des);
                 }                
             }
