@@ -67,7 +67,7 @@ namespace Renlavel.Android
             BleDetectedNode = new List<ListableNodeViewModel>();
 
             //BLE
-            var intentFilter = new IntentFilter("com.cydanor.BLE_RECEIVED");
+            var intentFilter = new IntentFilter(BleBroadcastReceiver.BLE_RECEIVED);
             // Local registration means only broadcasts sent inside this process reach the
             // receiver.
             LocalBroadcastManager.GetInstance(this).RegisterReceiver(new BleBroadcastReceiver(), intentFilter);

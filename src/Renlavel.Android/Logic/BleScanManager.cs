@@ -107,7 +107,7 @@ namespace Renlavel.Android.Logic
                 }
 
                 Intent i = new Intent(_context, typeof(BleBroadcastReceiver));
-                i.SetAction("com.cydanor.BLE_RECEIVED");
+                i.SetAction(BleBroadcastReceiver.BLE_RECEIVED);
                 i.PutExtra("nodeId", nodeViewModel.Node.Id.ToString());
                 i.PutExtra("isClient", isClient);
 
