@@ -106,14 +106,14 @@ namespace Renlavel.Android.Logic
                     isClient = false;
                 }
 
-                Intent i = new Intent(_context, typeof(BleBroadcastReceiver));
-                i.SetAction(BleBroadcastReceiver.BLE_RECEIVED);
-                i.PutExtra("nodeId", nodeViewModel.Node.Id.ToString());
-                i.PutExtra("isClient", isClient);
+                Intent intent = new Intent(_context, typeof(BleBroadcastReceiver));
+                intent.SetAction(BleBroadcastReceiver.BLE_RECEIVED);
+                intent.PutExtra("nodeId", nodeViewModel.Node.Id.ToString());
+                intent.PutExtra("isClient", isClient);
 
                 // Sent through the local broadcast manager, so the receiver must be registered
                 // with LocalBroadcastManager to receive it.
-                LocalBroadcastManager.GetInstance(_context).SendBroadcast(i);
+                LocalBroadcastManager.GetInstance(_context).SendBroadcast(intent);
             }
 
             base.OnScanResult(callbackType, result);
