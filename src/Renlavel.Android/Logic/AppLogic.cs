@@ -36,8 +36,7 @@ namespace Renlavel.Android.Logic
             if (RootViewModel.AllChildren != null && RootViewModel.AllChildren.Any() == false)
                 return null;
             
-            var t = RootViewModel.GetDescendantsIncludingSelf(false, predicate).FirstOrDefault();
-            return t;
+            return RootViewModel.GetDescendantsIncludingSelf(false, predicate).FirstOrDefault();
         }
 
         public async Task<RootViewModel> TryClientListUpdateAsync( TimeSpan? expirationInterval, bool hasActiveConnection,
@@ -72,7 +71,7 @@ namespace Renlavel.Android.Logic
             try
             {
                 var updater = GlobalContainer.GetInstance<Updater>();
-                var clients = await updater.UpdateClientAsync(
+                var client = await updater.UpdateClientAsync(
                     progress: progress ?? new Progress<UpdateProgressInfo>(),
                     clientId: clientId,
                     requiredModules: null,
@@ -81,7 +80,7 @@ namespace Renlavel.Android.Logic
 
                 // If the result is not a ClientViewModel, null is passed to ReplaceClient and
                 // returned.
-                var updatedClient= clients as ClientViewModel;
+                var updatedClient= client as ClientViewModel;
                 RootViewModel.ReplaceClient(updatedClient);
 
                 return updatedClient;
