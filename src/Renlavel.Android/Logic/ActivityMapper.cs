@@ -24,18 +24,15 @@ namespace Renlavel.Android.Logic
         public void Map<T>(NodeSemantic semantic)
             where T : Activity
         {
-            var id = semantic.Id;
             // Mapping the same semantic again overwrites the earlier activity type.
-            _mapping[id] = typeof(T);
+            _mapping[semantic.Id] = typeof(T);
         }
 
         [CanBeNull]
         public Type ActivityTypeForNode(NodeData node)
         {
-            var semantic = node.Semantic;
-            var semanticId = semantic.Id;
-            _mapping.TryGetValue(semanticId, out var t);
-            return t;
+            _mapping.TryGetValue(node.Semantic.Id, out var activityType);
+            return activityType;
         }
     }
 }
