@@ -27,7 +27,7 @@ namespace Renlavel.Android
 	public class CustomImageView
 		: ImageView
 	{
-		private readonly ILogger _sLog = GlobalContainer.GetInstance<ILogger>();
+		private readonly ILogger _log = GlobalContainer.GetInstance<ILogger>();
 
 		public CustomImageView(Context context)
 			: base(context)
@@ -63,7 +63,7 @@ namespace Renlavel.Android
             // Captured on the calling thread so Picasso and the event run back on that thread once
             // background work ends.
             var syncContext = SynchronizationContext.Current;   
-            _sLog.DebugFormat("SetImage(Uri)");
+            _log.DebugFormat("SetImage(Uri)");
             var downloadTask = new Task<Uri>(() =>
             {
                 if (url == null)
@@ -93,7 +93,7 @@ namespace Renlavel.Android
                 }
                 catch (Exception ex)
                 {
-                    _sLog.Error("Could not download image from {0}".Formatted(url), ex);
+                    _log.Error("Could not download image from {0}".Formatted(url), ex);
                     return null;
                 }
             });
@@ -108,7 +108,7 @@ namespace Renlavel.Android
 
         public void SetImage(Task<Uri> fetchImage, int? placeholder = null, int? fallbackResource = null)
         {
-            _sLog.DebugFormat("SetImage(Task<Uri>)");
+            _log.DebugFormat("SetImage(Task<Uri>)");
             var syncContext = SynchronizationContext.Current;
             Action<Task<Uri>> complete = (task) =>
             {
@@ -159,11 +159,11 @@ namespace Renlavel.Android
             }
             catch (ObjectDisposedException ex)
             {
-                _sLog.ErrorFormat(ex.Message);
+                _log.ErrorFormat(ex.Message);
             }
             catch (Exception ex)
             {
-                _sLog.ErrorFormat(ex.Message);
+                _log.ErrorFormat(ex.Message);
             }
         }
 
