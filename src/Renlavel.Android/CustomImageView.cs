@@ -139,14 +139,14 @@ namespace Renlavel.Android
 
         private void SetImageInternal(global::Android.Net.Uri url, int? fallbackResource)
         {
-            _imageRef.TryGetTarget(out var i);
+            _imageRef.TryGetTarget(out var imageView);
             try
             {
                 if (url == null)
                 {
                     if (fallbackResource != null)
                     {
-                        Picasso.With(Context).Load(fallbackResource.Value).Into(i);
+                        Picasso.With(Context).Load(fallbackResource.Value).Into(imageView);
                     }
                     // Reports true even when no fallback was given, meaning no real image was
                     // available.
@@ -154,7 +154,7 @@ namespace Renlavel.Android
                     return;
                 }
 
-                Picasso.With(Context).Load(url).Into(i);
+                Picasso.With(Context).Load(url).Into(imageView);
                 InvokeImageChanged(false);
             }
             catch (ObjectDisposedException ex)
