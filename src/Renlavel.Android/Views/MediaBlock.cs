@@ -86,14 +86,14 @@ namespace Renlavel.Android.Views
         /// The bool is true when the image failed to load. On failure the whole block is hidden. On
         /// success the zoom hint shows for images and the play hint for video.
         /// </summary>
-        private void MainMediaImageView_ImageChanged(object sender, bool e)
+        private void MainMediaImageView_ImageChanged(object sender, bool isFaulted)
         {
             // Listeners are told before the visibility changes, whatever the outcome.
-            InvokeImageChanged(e);
+            InvokeImageChanged(isFaulted);
             
             this.CircleProgressBar.Visibility = ViewStates.Gone;
 
-            if (!e)
+            if (!isFaulted)
             {
                 this.MainMediaImageView.Visibility = ViewStates.Visible;
                 // Needs ViewModel to be set, which SetContent does before any image load starts.
