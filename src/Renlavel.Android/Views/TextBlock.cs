@@ -40,8 +40,7 @@ namespace Renlavel.Android.Views
         }
 
         /// <summary>
-        /// The background uses alpha 1 rather than 0; the existing comment says this makes the
-        /// outside of the block transparent.
+        /// The background uses alpha 1 rather than 0.
         /// </summary>
         protected void Initialize(Context context, int resLayout, int margin = 0)
         {
