@@ -23,19 +23,19 @@ namespace Renlavel.Android
 		public AspectRatioImageView(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
-			var a = context.Theme.ObtainStyledAttributes(attrs, Resource.Styleable.AspectRatioImageView, 0, 0);
+			var attributes = context.Theme.ObtainStyledAttributes(attrs, Resource.Styleable.AspectRatioImageView, 0, 0);
 			// Falls back to 0.63 when the layout gives no heightRatio, so a 1000 px wide view
 			// measures 630 px high.
-			HeightRatio = a.GetFloat(Resource.Styleable.AspectRatioImageView_heightRatio, 0.63f);
-			a.Recycle();
+			HeightRatio = attributes.GetFloat(Resource.Styleable.AspectRatioImageView_heightRatio, 0.63f);
+			attributes.Recycle();
 		}
 
 		public AspectRatioImageView(Context context, IAttributeSet attrs, int defStyle)
 			: base(context, attrs, defStyle)
 		{
-			var a = context.Theme.ObtainStyledAttributes(attrs, Resource.Styleable.AspectRatioImageView, 0, 0);
-			HeightRatio = a.GetFloat(Resource.Styleable.AspectRatioImageView_heightRatio, 0.63f);
-			a.Recycle();
+			var attributes = context.Theme.ObtainStyledAttributes(attrs, Resource.Styleable.AspectRatioImageView, 0, 0);
+			HeightRatio = attributes.GetFloat(Resource.Styleable.AspectRatioImageView_heightRatio, 0.63f);
+			attributes.Recycle();
 		}
 
 		public AspectRatioImageView(System.IntPtr handle, JniHandleOwnership transfer)
