@@ -174,20 +174,20 @@ namespace Renlavel.Android.Views
             foreach (var viewModel in items)
             {
                 i++;
-                var index = noCount ? "" : i.ToString();
+                var label = noCount ? "" : i.ToString();
                 // The current place gets the directions icon with colour 0; the others get the
                 // placeholder in the marker colour.
-                using (var bMap = viewModel.IsCurrent ? MapUtils.GetBitmapMarker(Context, Resource.Drawable.ic_directions_white_24dp, index, 0) : MapUtils.GetBitmapMarker(Context, Resource.Drawable.placeholder, index, Resource.Color.marker_black))
-                using (var des = BitmapDescriptorFactory.FromBitmap(bMap))
+                using (var bitmap = viewModel.IsCurrent ? MapUtils.GetBitmapMarker(Context, Resource.Drawable.ic_directions_white_24dp, label, 0) : MapUtils.GetBitmapMarker(Context, Resource.Drawable.placeholder, label, Resource.Color.marker_black))
+                using (var icon = BitmapDescriptorFactory.FromBitmap(bitmap))
                 {
-                    LatLng ll = viewModel.Geolocation;
+                    LatLng position = viewModel.Geolocation;
                     var options = new MarkerOptions();
-                    options.SetPosition(ll);
-                    Marker m = _map.AddMarker(options);
-                    m.Title = viewModel.Node.DisplayTitle;
-                    m.Snippet = Resources.GetText(Resource.String.tap_for_more_info);
-                    _index.Add(m, viewModel);
-                    m.SetIcon(des);
+                    options.SetPosition(position);
+                    Marker marker = _map.AddMarker(options);
+                    marker.Title = viewModel.Node.DisplayTitle;
+                    marker.Snippet = Resources.GetText(Resource.String.tap_for_more_info);
+                    _index.Add(marker, viewModel);
+                    marker.SetIcon(icon);
                 }                
             }
         }
