@@ -39,7 +39,7 @@ namespace Renlavel.Android
 	{
 		public event EventHandler<BleMessage> ApplicationReceiveBle;
 		public static IUnityContainer Container;
-		public static List<ListableNodeViewModel> BleDetectedNode { get; set; }
+		public static List<ListableNodeViewModel> BleDetectedNodes { get; set; }
 		public static bool BeaconIntroMessageShown { get; set; }
 		public FirebaseAnalytics AppFirebaseAnalytics { get; set; }
 		public FirebaseApp AppFirebase { get; set; }
@@ -64,7 +64,7 @@ namespace Renlavel.Android
 			MapActivities();
 			InitScanner();
             // Created fresh on each Create, which drops earlier detections.
-            BleDetectedNode = new List<ListableNodeViewModel>();
+            BleDetectedNodes = new List<ListableNodeViewModel>();
 
             //BLE
             var intentFilter = new IntentFilter(BleBroadcastReceiver.BLE_RECEIVED);
@@ -126,9 +126,9 @@ namespace Renlavel.Android
 
         public void OnBleScanned(string nodeId, bool isClient)
         {
-            // Raises the event only for nodes not already in BleDetectedNode, comparing ids as
+            // Raises the event only for nodes not already in BleDetectedNodes, comparing ids as
             // strings. An empty list lets every scan through. Nothing is added to the list here.
-            if (BleDetectedNode.All(x => x.Node.Id.ToString() != nodeId))
+            if (BleDetectedNodes.All(x => x.Node.Id.ToString() != nodeId))
             {
                 ApplicationReceiveBle?.Invoke(this, new BleMessage
                 {

@@ -207,7 +207,7 @@ namespace Renlavel.Android.Activities
             {
                 // The node is recorded before the preference check, so detections are still
                 // collected when the popup is turned off.
-                AndroidApplication.BleDetectedNode.Add(node);
+                AndroidApplication.BleDetectedNodes.Add(node);
 
                 if (!Preferences.GetBool("pref_iBeaconEnable"))
                     return; // user removed BLE info from settings
