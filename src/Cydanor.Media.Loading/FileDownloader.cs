@@ -47,8 +47,7 @@ namespace Cydanor.Media.Loading
 				s_log.InfoFormat("Require Download Entry {0} ", url);
 			}
 
-			var tempFile = await source.Task;
-			return tempFile;
+			return await source.Task;
 		}
 
 		private FileDownloadEntry ExistingEntryForUrl(Uri url)

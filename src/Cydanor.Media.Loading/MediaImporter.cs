@@ -36,8 +36,7 @@ namespace Cydanor.Media.Loading
 			// Check if the media format already exists locally
 			if (mediaManager.MediaFormatExists(media.Id, media.Revision, format.Id))
 			{
-				var result = mediaManager.GetFile(media.Id, format.Id);
-				return result;
+				return mediaManager.GetFile(media.Id, format.Id);
 			}
 
 			// retrieve the file
@@ -51,8 +50,7 @@ namespace Cydanor.Media.Loading
 				// case
 				if (mediaManager.MediaFormatExists(media.Id, media.Revision, format.Id))
 				{
-					var result = mediaManager.GetFile(media.Id, format.Id);
-					return result;
+					return mediaManager.GetFile(media.Id, format.Id);
 				}
 
 				// Import the file

@@ -26,8 +26,7 @@ namespace Cydanor.Media.Loading
                 var data = await DeserializeData(dataFile);
                 var builder = new ModelBuilder(this.NodeViewModelFactory);
 
-                var vmList = builder.BuildClientList(data.Nodes);
-                return vmList;
+                return builder.BuildClientList(data.Nodes);
             }
 
             catch (Exception e)
@@ -43,8 +42,7 @@ namespace Cydanor.Media.Loading
                 var data = await DeserializeData(dataFile);
                 var builder = new ModelBuilder(this.NodeViewModelFactory);
 
-                var client = builder.BuildClient(data.RootId, data.Nodes, requiredModules);
-                return client;
+                return builder.BuildClient(data.RootId, data.Nodes, requiredModules);
             }
 
             catch (Exception e)

@@ -28,8 +28,7 @@ namespace Cydanor.Media.Loading
             if (!_semanticsToTypes.TryGetValue(node.Semantic, out type))
                 return null;
 
-            NodeViewModel viewModel = (NodeViewModel)GlobalContainer.With(node).GetInstance(type);
-            return viewModel;
+            return (NodeViewModel)GlobalContainer.With(node).GetInstance(type);
         }
 
         public virtual bool TryGetType(NodeData node)

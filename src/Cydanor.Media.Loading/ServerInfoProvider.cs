@@ -29,8 +29,7 @@ namespace Cydanor.Media.Loading
                 AddApiComponents(urlBuilder);
                 urlBuilder.AddPathComponent("Login");
                 
-                var url = urlBuilder.Build();
-                return url;
+                return urlBuilder.Build();
             }
         }
 
@@ -57,8 +56,7 @@ namespace Cydanor.Media.Loading
             urlBuilder.AddPathComponent(clientId.ToString());
             AddAppInfoArguments(urlBuilder);
 
-            var url = urlBuilder.Build();
-            return url;
+            return urlBuilder.Build();
         }
 
         public Uri ClientsUrl()
@@ -78,8 +76,7 @@ namespace Cydanor.Media.Loading
             urlBuilder.AddPathComponent(id.ToString());
             urlBuilder.AddPathComponent(mediaFormatId.ToString());
 
-            var url = urlBuilder.Build();
-            return url;
+            return urlBuilder.Build();
         }
 
         private void AddApiComponents(UriBuilder builder)
