@@ -41,9 +41,7 @@ namespace Renlavel.Android.Fragments
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            View view = inflater.Inflate(_layoutId, container, false);
-
-            return view;
+            return inflater.Inflate(_layoutId, container, false);
         }
 
         public override void OnDestroyView()
