@@ -35,9 +35,8 @@ namespace Renlavel.Android.Activities.Adapters
 
         public override Java.Lang.Object GetChild(int groupPosition, int childPosition)
         {
-            // Every entry in Models already has this type, so this cast never yields null here. An
-            // index outside Models throws instead.
-            var group = (Models[groupPosition] as TourGroupViewModel);
+            // An index outside Models throws.
+            var group = Models[groupPosition];
             if (group != null)
             {
                 var child = group.Children[childPosition];
@@ -56,7 +55,7 @@ namespace Renlavel.Android.Activities.Adapters
 
         public override int GetChildrenCount(int groupPosition)
         {
-            var group = (Models[groupPosition] as TourGroupViewModel);
+            var group = Models[groupPosition];
             return group?.Children.Count ?? 0;
         }
 
@@ -74,7 +73,7 @@ namespace Renlavel.Android.Activities.Adapters
             // If the activity has been collected, the row is returned as given and its content is
             // left stale.
             Activity.TryGetTarget(out Activity activity);
-            var group = (Models[groupPosition] as TourGroupViewModel);
+            var group = Models[groupPosition];
 
             if (activity != null)
             {
@@ -102,7 +101,7 @@ namespace Renlavel.Android.Activities.Adapters
 
         public override Java.Lang.Object GetGroup(int groupPosition)
         {
-            var group = (Models[groupPosition] as TourGroupViewModel);
+            var group = Models[groupPosition];
             return new JavaObjectWrapper<Object> {Obj = group};
         }
 
@@ -119,7 +118,7 @@ namespace Renlavel.Android.Activities.Adapters
                 provider = (GroupExpandableListViewProvider) convertView.Tag;
             }
             Activity.TryGetTarget(out Activity activity);
-            var group = (Models[groupPosition] as TourGroupViewModel);
+            var group = Models[groupPosition];
 
             if (activity != null)
             {
