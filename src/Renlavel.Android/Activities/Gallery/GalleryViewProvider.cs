@@ -42,13 +42,13 @@ namespace Renlavel.Android.Activities.Gallery
 		{
 			if (layout != null)
 			{
-				foreach (var chileView in layout.GetChildViews())
+				foreach (var childView in layout.GetChildViews())
 				{
-					chileView.Click -= clickHandler;
-					if (chileView is CustomImageView)
+					childView.Click -= clickHandler;
+					if (childView is CustomImageView)
 					{
-						(chileView as CustomImageView).SetImageBitmap(null);
-						(chileView as CustomImageView).Dispose();
+						(childView as CustomImageView).SetImageBitmap(null);
+						(childView as CustomImageView).Dispose();
 					}
 				}
 				layout.RemoveAllViews();
@@ -91,13 +91,13 @@ namespace Renlavel.Android.Activities.Gallery
 				mainMediaPlayImageView.Visibility = ViewStates.Invisible;
 				circleProgressBar.Visibility = ViewStates.Visible;
 
-				image.ImageChanged += delegate(object sender, bool b)
+				image.ImageChanged += delegate(object sender, bool isFaulted)
 				{
 					circleProgressBar.Visibility = ViewStates.Gone;
 
-					// The play icon is shown only for video items, and only when the event reports
-					// false.
-					if ((b == false) && (item.IsGalleryMediaVideo))
+					// The play icon is shown only for video items, and only when the image loaded
+					// without a fault.
+					if ((isFaulted == false) && (item.IsGalleryMediaVideo))
 					{
 						mainMediaPlayImageView.Visibility = ViewStates.Visible;
 					}
