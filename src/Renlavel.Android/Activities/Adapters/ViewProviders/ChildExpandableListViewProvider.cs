@@ -68,10 +68,10 @@ namespace Renlavel.Android.Activities.Adapters.ViewProviders
             // from the video address.
             if (_viewModel != null && _viewModel.HasYouTubeVideo)
             {
-                var videoUrl = UrlHelper.YouTubeThumbnailUrlFromVideoUrl(_viewModel.YouTubeVideoUrl,
+                var thumbnailUrl = UrlHelper.YouTubeThumbnailUrlFromVideoUrl(_viewModel.YouTubeVideoUrl,
                     Constants.YouTubeFormat.Small);
 
-                ImageView.SetImage(videoUrl, Resource.Drawable.noImage, Resource.Drawable.noImage);
+                ImageView.SetImage(thumbnailUrl, Resource.Drawable.noImage, Resource.Drawable.noImage);
             }
             else
             {
