@@ -46,10 +46,10 @@ namespace Renlavel.Android.Activities.Adapters.ViewProviders
 
         private int _basicHeightPx;
         /// <summary>
-        /// This starts as a dp value but is overwritten in SetContent by the measured wrap-content
-        /// height, which OnGroupExpanded uses as the layout height.
+        /// Overwritten in SetContent by the description's measured wrap-content height in pixels,
+        /// which OnGroupExpanded uses as the layout height.
         /// </summary>
-        private int _textHeightDp = 74;
+        private int _descriptionHeightPx = 74;
 
         #region IRenlavelViewProvider API
 
@@ -81,7 +81,7 @@ namespace Renlavel.Android.Activities.Adapters.ViewProviders
                 // Invisible rather than Gone, so the container still takes part in layout and its
                 // wrap-content height can be measured next.
                 ListGroupDescriptionContainer.Visibility = ViewStates.Invisible;
-                _textHeightDp = DisplayMetricsHelper.CalculateHeightForWrapContentView(context,
+                _descriptionHeightPx = DisplayMetricsHelper.CalculateHeightForWrapContentView(context,
                     ListGroupDescriptionContainer);
 
                 // The collapsed image height is 74 dp converted to pixels for this display, for
@@ -107,7 +107,7 @@ namespace Renlavel.Android.Activities.Adapters.ViewProviders
             if (ListGroupDescriptionContainer.LayoutParameters is LinearLayout.LayoutParams descriptionLayoutParams)
             {
                 // The description is opened to its measured height. Collapse sets it back to 0.
-                descriptionLayoutParams.Height = _textHeightDp;
+                descriptionLayoutParams.Height = _descriptionHeightPx;
                 ListGroupDescriptionContainer.LayoutParameters = descriptionLayoutParams;
             }
 
