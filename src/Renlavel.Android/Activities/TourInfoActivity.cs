@@ -206,10 +206,10 @@ namespace Renlavel.Android.Activities
             SetBackground();
 
             BlocksStack = MakeBlockStack();
-            foreach (var b in BlocksStack)
+            foreach (var block in BlocksStack)
             {
-                b.Visibility = ViewStates.Visible;
-                BlockStackLinearLayout.AddView(b);
+                block.Visibility = ViewStates.Visible;
+                BlockStackLinearLayout.AddView(block);
             }
         }
 
@@ -220,24 +220,24 @@ namespace Renlavel.Android.Activities
 
         protected virtual List<Block> MakeImplicitBlocks()
         {
-            var l = new List<Block>();
+            var blocks = new List<Block>();
             // Main media mode is "media" or "map"; any other value adds only the title and
             // description blocks.
             if (ViewModel.MainMediaMode == "media")
             {
                 if (ViewModel.IsMainMediaVideo)
                 {
-                    var galleryBlock = new VideoMediaBlock(this, 0);
-                    galleryBlock.BlockClicked += GalleryBlock_GalleryItemClicked;
-                    galleryBlock.SetContent(ViewModel);
-                    l.Add(galleryBlock);
+                    var videoMediaBlock = new VideoMediaBlock(this, 0);
+                    videoMediaBlock.BlockClicked += GalleryBlock_GalleryItemClicked;
+                    videoMediaBlock.SetContent(ViewModel);
+                    blocks.Add(videoMediaBlock);
                 }
                 else
                 {
                     var mediaBlock = new MediaBlock(this, 0);
                     mediaBlock.SetContent(ViewModel);
                     mediaBlock.BlockClicked += GalleryBlock_GalleryItemClicked;
-                    l.Add(mediaBlock);
+                    blocks.Add(mediaBlock);
                 }
 
                 // Destinations do not count, so the map button shows only when some other stop has
@@ -257,7 +257,7 @@ namespace Renlavel.Android.Activities
                     mapBlock.TouchUp += (sender, args) => BlockStackScrollView.RequestDisallowInterceptTouchEvent(false);
                     mapBlock.TouchDown += (sender, args) => BlockStackScrollView.RequestDisallowInterceptTouchEvent(true);
                 }
-                l.Add(mapBlock);
+                blocks.Add(mapBlock);
 
                 // The map is already inline, so the separate map button is hidden and disabled.
                 MapImageButton.Visibility = ViewStates.Invisible;
@@ -272,10 +272,10 @@ namespace Renlavel.Android.Activities
             descriptionBlock.SetContent(ViewModel.DescriptionHtml);
 
             // Order here is display order: media or map first, then title, then description.
-            l.Add(titleBlock);
-            l.Add(descriptionBlock);
+            blocks.Add(titleBlock);
+            blocks.Add(descriptionBlock);
 
-            return l;
+            return blocks;
         }
 
         protected override void ClearActivityContent()
@@ -354,12 +354,12 @@ namespace Renlavel.Android.Activities
             var message = GetString(Resource.String.message_cannot_download);
             var dialogInfo = UIHelper.CreateProgressDialog(this, title, message);
 
-            var tokenSource2 = new System.Threading.CancellationTokenSource();
+            var tokenSource = new System.Threading.CancellationTokenSource();
 
             // Cancel both cancels the download token and closes the dialog.
             dialogInfo.Dialog.SetButton("Cancel", (o, args) =>
             {
-                tokenSource2.Cancel();
+                tokenSource.Cancel();
                 dialogInfo.Dialog.Dismiss();
             });
 
@@ -379,7 +379,7 @@ namespace Renlavel.Android.Activities
 
             // A false result shows the same no-network alert as the offline case. The continuation
             // runs off the UI thread, so its dialog work is marshalled back to it.
-            AppLogic.TryBatchDownloadAsync(ViewModel, tokenSource2.Token, dialogInfo.Progress)
+            AppLogic.TryBatchDownloadAsync(ViewModel, tokenSource.Token, dialogInfo.Progress)
                 .ContinueWith(task => RunOnUiThread(() =>
                 {
                     if (!task.Result)
@@ -395,7 +395,7 @@ namespace Renlavel.Android.Activities
                     {
                         dialogInfo.Dialog.Dismiss();
                     }
-                }), tokenSource2.Token);
+                }), tokenSource.Token);
         }
 
         private void SetBackground()
@@ -410,19 +410,19 @@ namespace Renlavel.Android.Activities
                 }
                 else
                 {
-                    var c = ViewModel.GetAncestor<ClientViewModel>();
-                    if (c == null)
+                    var client = ViewModel.GetAncestor<ClientViewModel>();
+                    if (client == null)
                     {
                         return;
                     }
 
-                    if (c.ListBackground != null)
+                    if (client.ListBackground != null)
                     {
-                        BackgroundImage.SetImage(c.ListBackground);
+                        BackgroundImage.SetImage(client.ListBackground);
                     }
-                    else if (c.Background != null)
+                    else if (client.Background != null)
                     {
-                        BackgroundImage.SetImage(c.Background);
+                        BackgroundImage.SetImage(client.Background);
                     }
                 }
             }
