@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;
@@ -105,7 +104,7 @@ namespace Renlavel.Android.Activities
 			{
 				// For groups the map button looks through all descendants, because geolocations
 				// sit on the tours inside the groups and not on the groups themselves.
-				var locationAble = ((IEnumerable)ViewModel.GetDescendants()).Cast<ListableNodeViewModel>().Any(vm => vm.Geolocation != null);
+				var locationAble = ViewModel.GetDescendants().Cast<ListableNodeViewModel>().Any(vm => vm.Geolocation != null);
 				MapImageButton.Visibility = locationAble ? ViewStates.Visible : ViewStates.Invisible;
 				CreateExpandableListView();
 			}
