@@ -26,7 +26,7 @@ namespace Renlavel.Android.Activities
         internal TViewModel ViewModel { get; set; }
         internal Guid NodeId { get; set; }
 
-        private readonly ILogger s_log = GlobalContainer.GetInstance<ILogger>();
+        private readonly ILogger _log = GlobalContainer.GetInstance<ILogger>();
 
         public RenlavelActivity(int layoutId) : base(layoutId, true)
         {
@@ -40,7 +40,7 @@ namespace Renlavel.Android.Activities
             if (bundle?.GetString("NodeId") != null)
                 NodeId = new Guid(bundle.GetString("NodeId"));
 
-            if (s_log != null) LogLifetime("OnCreate()");
+            if (_log != null) LogLifetime("OnCreate()");
         }
 
         protected override void OnStart()
@@ -183,7 +183,7 @@ namespace Renlavel.Android.Activities
 
         private void ScanError(ProgressDialogInfo progressInfo, string message)
         {
-            s_log.Warn(message);
+            _log.Warn(message);
 
             progressInfo?.Dialog.Dismiss();
 
@@ -243,7 +243,7 @@ namespace Renlavel.Android.Activities
             // log nothing.
             if (ViewModel == null) return;
 
-            s_log.DebugFormat("{0}<{1}>.{2} : '{3}'", viewTypeName, viewModelTypeName, methodName, ViewModel.Node.DisplayTitle);
+            _log.DebugFormat("{0}<{1}>.{2} : '{3}'", viewTypeName, viewModelTypeName, methodName, ViewModel.Node.DisplayTitle);
         }
 
         #region Localization
