@@ -156,12 +156,12 @@ namespace Renlavel.Android.Activities
         {
             // Beacon messages may arrive off the UI thread; only the lookup runs here, while the
             // dialog work is posted to the UI thread. The node may be null when no id matches, and
-            // then BLeScanAction does nothing.
+            // then BleScanAction does nothing.
             var node = AppLogic.FindNodeViewModel<ListableNodeViewModel>(n => n.Node.Id.ToString() == e.NodeId);
 
             RunOnUiThread(() =>
             {
-                BLeScanAction(node, e.IsClient);
+                BleScanAction(node, e.IsClient);
             });
         }
 
@@ -188,7 +188,7 @@ namespace Renlavel.Android.Activities
             }
         }
 
-        public void BLeScanAction(ListableNodeViewModel node, bool isClient)
+        public void BleScanAction(ListableNodeViewModel node, bool isClient)
         {
             // Detecting a client beacon reveals every Discoverable tour below it, but never
             // changes a Private or already Discovered one.
