@@ -32,7 +32,7 @@ namespace Renlavel.Android.Activities
 
         private readonly CircleProgressDialogFragment _progressDialog = new CircleProgressDialogFragment();
 
-        public bool ShouldReconectBeacons { get; set; }
+        public bool ShouldReconnectBeacons { get; set; }
 
         [UsedImplicitly]
         [Splice(Resource.Id.progress)]
@@ -454,7 +454,7 @@ namespace Renlavel.Android.Activities
                 else
                 {
                     StartActivity<TActivity>(task.Result);
-                    ShouldReconectBeacons = false;
+                    ShouldReconnectBeacons = false;
                 }
             });
         }
