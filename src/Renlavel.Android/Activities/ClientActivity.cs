@@ -152,9 +152,9 @@ namespace Renlavel.Android.Activities
                 (Settings.BeaconUUID == Guid.Empty) ||
                 (string.IsNullOrEmpty(ViewModel.BeaconMajor))) return;
 
-            var alertDialog = new AlertDialogItem(GetString(Resource.String.DialogTitleBLERequirement),
+            var dialogItem = new AlertDialogItem(GetString(Resource.String.DialogTitleBLERequirement),
                 GetString(Resource.String.DialogMessageBLERequirement), GetString(Resource.String.DialogOK));
-            alertDialog.OkAction = () =>
+            dialogItem.OkAction = () =>
             {
                 var permissions = new[]
                 {
@@ -169,7 +169,7 @@ namespace Renlavel.Android.Activities
                 // Reuses a dialog already restored under this tag so a second copy is not stacked
                 // on top of it.
                 AlertDialogFragment dialog = (AlertDialogFragment) FragmentManager.FindFragmentByTag("iBeaconRequirement")
-                                             ?? new AlertDialogFragment(alertDialog);
+                                             ?? new AlertDialogFragment(dialogItem);
                 // Not cancelable, so the user has to press OK, which is the only path that
                 // requests the permissions.
                 dialog.Cancelable = false;
@@ -212,15 +212,15 @@ namespace Renlavel.Android.Activities
             }
 
             var scanHint = GetString(Resource.String.OpenScanner);
-            var data = await Scanner.Show(this, scanHint);
+            var scanResult = await Scanner.Show(this, scanHint);
             // A null result means the scan was cancelled: nothing is stored and onCompleted is not
             // called.
-            if (data == null)
+            if (scanResult == null)
                 return;
 
             // A code for another venue is rejected, and the time is not stored, so the next press
             // asks for a scan again.
-            if (data.ClientId != ViewModel.Node.ClientId)
+            if (scanResult.ClientId != ViewModel.Node.ClientId)
             {
                 var alert = new AlertDialogFragment(new AlertDialogItem(GetString(Resource.String.ErrorInvalidQrCodeTitle),
                     GetString(Resource.String.ErrorInvalidQrCodeMessage),
