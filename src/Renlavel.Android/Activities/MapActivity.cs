@@ -104,21 +104,21 @@ namespace Renlavel.Android.Activities
             // Requires _map to be set, so this runs only from OnMapReady.
             _map.MyLocationEnabled = true;
 
-            var j = 0;
+            var markerNumber = 0;
             var nodeViewModels = viewModels
                 .Where(x => x.Geolocation != null)
                 .OrderBy(x => x.Node.Order);
 
             foreach (var viewModel in nodeViewModels)
             {
-                j++;
+                markerNumber++;
 
-                var count = j.ToString();
+                var markerText = markerNumber.ToString();
 
                 // Make Marker
                 using (var bitmap = viewModel.IsCurrent
-                    ? MapUtils.GetBitmapMarker(this, Resource.Drawable.ic_pin_current, count)
-                    : MapUtils.GetBitmapMarker(this, Resource.Drawable.ic_pin_article, count, Resource.Color.pin_color_article))
+                    ? MapUtils.GetBitmapMarker(this, Resource.Drawable.ic_pin_current, markerText)
+                    : MapUtils.GetBitmapMarker(this, Resource.Drawable.ic_pin_article, markerText, Resource.Color.pin_color_article))
                 using (var bitmapDescriptor = BitmapDescriptorFactory.FromBitmap(bitmap))
                 {
                     var position = viewModel.Geolocation;
@@ -227,15 +227,15 @@ namespace Renlavel.Android.Activities
                 var listable = (ListableNodeViewModel) ViewModel;
                 listable.IsCurrent = true;
 
-                var myList = new List<ListableNodeViewModel> {listable};
+                var markedViewModels = new List<ListableNodeViewModel> {listable};
 
-                var vms = ViewModel.Siblings.Cast<ListableNodeViewModel>().Except(myList)
+                var vms = ViewModel.Siblings.Cast<ListableNodeViewModel>().Except(markedViewModels)
                     .Where(vm => !(vm is DestinationViewModel));
 
                 vms.ForEach(vm => vm.IsCurrent = false);
-                myList.AddRange(vms);
+                markedViewModels.AddRange(vms);
 
-                AddMarkers(myList);
+                AddMarkers(markedViewModels);
             }
             else
             {
