@@ -275,9 +275,9 @@ namespace Renlavel.Android.Activities
                 //   2. History: {clientId}, {tourId}
                 //   3. History: {clientId}, {tourId}, {itemId}         
 
-                var clientIvm = viewModel.GetAncestorsUpTo<ClientViewModel>();
+                var ancestorsFromClient = viewModel.GetAncestorsUpTo<ClientViewModel>();
 
-                backStack = clientIvm.Append(viewModel);
+                backStack = ancestorsFromClient.Append(viewModel);
             }
 
             // The back stack is materialised once here because StartActivityInfosForBackStack
