@@ -28,8 +28,8 @@ namespace Renlavel.Android.Activities
 				if (ViewModel != null)
 				{
 					MenuInflater.Inflate(Resource.Menu.ShareMenu, menu);
-					var shareItem = (ShareActionProvider)menu.FindItem(Resource.Id.menu_item_share).ActionProvider;
-					shareItem.SetShareIntent(CreateIntent());
+					var shareActionProvider = (ShareActionProvider)menu.FindItem(Resource.Id.menu_item_share).ActionProvider;
+					shareActionProvider.SetShareIntent(CreateIntent());
 				}
 			}
 			// Returning true shows the menu, even when it is empty.
