@@ -80,14 +80,14 @@ namespace Renlavel.Android.Activities
         /// </summary>
         protected override Block MakeBlocksForUnknownNode(NodeViewModel node) 
         {
-            var viewBlock = new AnswersBlock(this);
+            var answersBlock = new AnswersBlock(this);
             var answerVM = node as QuestionAnswersViewModel;
 
             if(answerVM != null) 
             {
-                viewBlock.SetContent(answerVM.Answers);
-                viewBlock.RadioButtonClick += RadioButton_Click;
-                return viewBlock;
+                answersBlock.SetContent(answerVM.Answers);
+                answersBlock.RadioButtonClick += RadioButton_Click;
+                return answersBlock;
             }
             return null;
         }
