@@ -20,7 +20,7 @@ namespace Renlavel.Android.Activities
         public GalleryItem(bool isGalleryMediaVideo, 
             Task<Uri> mediaUrl, 
             ISpanned description = null, 
-            Uri videoUri = null, 
+            Uri remoteUrl = null, 
             Uri youtubeUrl = null,
             bool autoPlay = false)
         {
@@ -28,8 +28,7 @@ namespace Renlavel.Android.Activities
             AutoPlay = autoPlay;
             MediaUrl = mediaUrl;
             Description = description;
-            // The videoUri parameter is stored as RemoteUrl.
-            RemoteUrl = videoUri;
+            RemoteUrl = remoteUrl;
             YoutubeUrl = youtubeUrl;
         }
     }
