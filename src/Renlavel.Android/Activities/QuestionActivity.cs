@@ -66,7 +66,7 @@ namespace Renlavel.Android.Activities
                         NavigateToSibling(
                             alterIndex: i =>
                             {
-                                return i += 1;
+                                return i + 1;
                             }, Resource.Animation.animation_fast_fade_in_from_left, Resource.Animation.animation_fast_fade_out_from_left);
                         
                     }

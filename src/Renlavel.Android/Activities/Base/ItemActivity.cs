@@ -176,7 +176,7 @@ namespace Renlavel.Android.Activities.Base
 			}
 			else
 			{
-				NavigateToSibling(i => { return i -= 1; }, Resource.Animation.animation_fast_fade_in_from_right,
+				NavigateToSibling(i => i - 1, Resource.Animation.animation_fast_fade_in_from_right,
 					Resource.Animation.animation_fast_fade_out_from_right);
 			}
 		}
@@ -196,7 +196,7 @@ namespace Renlavel.Android.Activities.Base
 			}
 			else
 			{
-				NavigateToSibling(i => { return i += 1; }, Resource.Animation.animation_fast_fade_in_from_left,
+				NavigateToSibling(i => i + 1, Resource.Animation.animation_fast_fade_in_from_left,
 					Resource.Animation.animation_fast_fade_out_from_left);
 			}
 		}
