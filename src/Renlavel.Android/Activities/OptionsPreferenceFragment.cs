@@ -20,7 +20,7 @@ namespace Renlavel.Android.Activities
         /// <summary>
         /// Looked up once, after the preferences XML is loaded in OnCreate.
         /// </summary>
-        public ListPreference LanguagePreference => _languagePreference ?? (_languagePreference = (ListPreference)FindPreference("pref_language"));
+        public ListPreference LanguagePreference => _languagePreference ?? (_languagePreference = (ListPreference)FindPreference(Constants.Settings.PrefLanguageKey));
 
 
         public override void OnActivityCreated(Bundle savedInstanceState)
