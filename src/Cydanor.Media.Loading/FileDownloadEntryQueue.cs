@@ -37,9 +37,9 @@ namespace Cydanor.Media.Loading
 			lock (SyncRoot)
 			{
 				// On an empty list this returns null and removes nothing.
-				var res = _entries.LastOrDefault();
-				_entries.Remove(res);
-				return res;
+				var entry = _entries.LastOrDefault();
+				_entries.Remove(entry);
+				return entry;
 			}
 		}
 
