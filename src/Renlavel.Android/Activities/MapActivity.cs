@@ -129,9 +129,8 @@ namespace Renlavel.Android.Activities
                     var marker = _map.AddMarker(markerOptions);
                     marker.Title = viewModel.Node.DisplayTitle;
                     marker.Snippet = Resources.GetText(Resource.String.MapMarkerSnippet);
-                    // Throws if the same marker is added twice; the cast assumes every listed node
-                    // is a RenlavelNodeViewModel.
-                    _index.Add(marker, (RenlavelNodeViewModel) viewModel);
+                    // Throws if the same marker is added twice.
+                    _index.Add(marker, viewModel);
 
                     marker.SetIcon(bitmapDescriptor);
                 }
