@@ -50,7 +50,7 @@ namespace Renlavel.Android.Activities
 
             Geneticist.Splice(this);
 
-            // Checked here as well as inside: unlike ClientActivity, this ShowTutorial clears
+            // Checked here rather than inside: unlike ClientActivity, this ShowTutorial clears
             // "firstrun" and opens the tutorial without checking the setting.
             if (Renlavel.Android.Constants.Settings.ShowTutorial)
             {
