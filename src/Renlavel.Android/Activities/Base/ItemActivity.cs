@@ -495,7 +495,7 @@ namespace Renlavel.Android.Activities.Base
 		/// <summary>
 		/// Navigates to sibling.
 		/// </summary>
-		/// <param name="alterIndex">Index of the alter.</param>
+		/// <param name="alterIndex">Maps the current index to the index of the sibling to open.</param>
 		protected void NavigateToSibling(Func<int, int> alterIndex, int enterAnim, int exitAnim)
 		{
 			var siblings = ViewModel.Siblings.ToList();
