@@ -13,8 +13,8 @@ namespace Fluid.Common
     /// </summary>
     public static void AddRange<T>(this Collection<T> collection, IEnumerable<T> enumerable)
     {
-      foreach (T obj in enumerable)
-        collection.Add(obj);
+      foreach (T item in enumerable)
+        collection.Add(item);
     }
   }
 }
