@@ -190,11 +190,11 @@ namespace Fluid.Common
         {
             var list = source.ToList();
             list.Reverse();
-            var tempIndex = list.Count - 1;
+            var index = list.Count - 1;
             foreach (var item in list)
             {
-                if (predicate(item)) return tempIndex;
-                tempIndex--;
+                if (predicate(item)) return index;
+                index--;
             }
             return -1;
         }
