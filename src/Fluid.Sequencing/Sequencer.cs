@@ -159,9 +159,10 @@ namespace Fluid.Sequencing
         }
 
         /// <summary>
-        /// Execute all matching tasks immediately and then resume normal (paused) processing
+        /// Drop the matching tasks at the head of the queue, releasing the running task's pause if
+        /// it matches, and then resume normal (paused) processing
         /// </summary>
-        /// <param name="predicate">Predicate that has to be true to execute</param>
+        /// <param name="predicate">Predicate that has to be true to skip</param>
         public virtual void SkipMatching(Predicate<SequencerTask> predicate)
         {
             lock (_lock)
@@ -185,7 +186,7 @@ namespace Fluid.Sequencing
         }
 
         /// <summary>
-        /// Execute all tasks until the first match of the predicate is reached. From then
+        /// Drop all tasks until the first match of the predicate is reached. From then
         /// on resume normal (paused) processing.
         /// </summary>
         /// <param name="predicate">Predicate that has to be true to execute</param>
