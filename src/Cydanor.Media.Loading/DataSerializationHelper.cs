@@ -45,8 +45,7 @@ namespace Cydanor.Media.Loading
                     using (var xmlNodeReaderDecorator = new NodeXmlReaderDecorator(xmlReader))
                     {
                         var dataSerializer = new DataContractSerializer(typeof(T));
-                        var data = dataSerializer.ReadObject(xmlNodeReaderDecorator);
-                        return (T)data;
+                        return (T)dataSerializer.ReadObject(xmlNodeReaderDecorator);
                     }
                 }
             }
