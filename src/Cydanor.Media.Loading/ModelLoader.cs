@@ -59,7 +59,7 @@ namespace Cydanor.Media.Loading
             {
                 data.Nodes = new List<NodeData>();
             }
-            data.Nodes = FilterNonRecognizeNode(data.Nodes);
+            data.Nodes = FilterNonRecognizedNodes(data.Nodes);
             foreach (var node in data.Nodes)
             {
                 node.Texts = node.Texts ?? new List<TextData>();
@@ -71,7 +71,7 @@ namespace Cydanor.Media.Loading
             return data;
         }
 
-        private List<NodeData> FilterNonRecognizeNode(List<NodeData> nodes)
+        private List<NodeData> FilterNonRecognizedNodes(List<NodeData> nodes)
         {
             var result = new List<NodeData>();
             
