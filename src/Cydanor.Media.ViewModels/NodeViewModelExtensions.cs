@@ -77,11 +77,11 @@ namespace Cydanor.Media.ViewModels
 
 			// The last two parts are minutes and seconds, a third before them hours, so "1:30"
 			// gives 90 seconds and "1:30:15" gives 5415.
-			var hhNmm = text.Split(':');
+			var parts = text.Split(':');
 
-			var hours = hhNmm.Length > 2 ? double.Parse(hhNmm[0], NumberStyles.Float, CultureInfo.InvariantCulture) : 0;
-			var minutes = double.Parse(hhNmm[hhNmm.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture);
-			seconds = double.Parse(hhNmm[hhNmm.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture);
+			var hours = parts.Length > 2 ? double.Parse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture) : 0;
+			var minutes = double.Parse(parts[parts.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture);
+			seconds = double.Parse(parts[parts.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture);
 
 			return TimeSpan.FromSeconds((hours * 60 + minutes) * 60 + seconds);
 		}
