@@ -53,13 +53,11 @@ namespace Renlavel.Android.Scanning
                 return null;
 
             }
-            ScanResult result = new ScanResult
+            return new ScanResult
             {
                 ClientId = clientId.Value,
                 NodeId = nodeId.Value
             };
-
-            return result;
         }
     }
 
