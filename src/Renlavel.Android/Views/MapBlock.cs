@@ -276,11 +276,11 @@ namespace Renlavel.Android.Views
             SetMeasuredDimension(MeasuredWidth, calculatedHeight);
 
             // The MapView is sized explicitly to the block; this assumes it sits in a FrameLayout,
-            // and other params make parms null and throw.
-            var parms = _mapView.LayoutParameters as FrameLayout.LayoutParams;
-            parms.Width = MeasuredWidth;
-            parms.Height = calculatedHeight;
-            _mapView.LayoutParameters = parms;
+            // and other params make layoutParams null and throw.
+            var layoutParams = _mapView.LayoutParameters as FrameLayout.LayoutParams;
+            layoutParams.Width = MeasuredWidth;
+            layoutParams.Height = calculatedHeight;
+            _mapView.LayoutParameters = layoutParams;
         }
     }
 
