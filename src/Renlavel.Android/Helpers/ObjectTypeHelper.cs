@@ -7,12 +7,12 @@ namespace Renlavel.Android.Helpers
     /// </summary>
     public static class ObjectTypeHelper
     {
-        public static T Cast<T>(this Java.Lang.Object obj) where T : class
+        public static T Cast<T>(this Java.Lang.Object javaObject) where T : class
         {
             // Reads the public Instance property by reflection; the result is null if the property
             // is missing or of another type.
-            PropertyInfo propInfo = obj.GetType().GetProperty("Instance");
-            return propInfo?.GetValue(obj, null) as T;
+            PropertyInfo propInfo = javaObject.GetType().GetProperty("Instance");
+            return propInfo?.GetValue(javaObject, null) as T;
         }
     }
 }
