@@ -16,7 +16,7 @@ namespace Renlavel.Android
 			base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
 			//get screen width and divide by three
 			var layoutWidth = Resources.DisplayMetrics.WidthPixels / 3;
-			//get proportional layout height by dividing current image height and width by the new calculated width
+			//get proportional layout height by scaling the current image height by the new calculated width over the current width
 			// No measured width yet (no image) gives no height rather than dividing by zero.
 			var layoutHeight = MeasuredWidth == 0 ? 0 : (int) ((double) layoutWidth / MeasuredWidth * MeasuredHeight);
 			SetMeasuredDimension(layoutWidth, layoutHeight);
