@@ -41,8 +41,8 @@ namespace Renlavel.Android.Scanning
             Guid? clientId, nodeId;
             UrlHelper.ExtractIdsFromQrUrl(scanResult.Text, out clientId, out nodeId);
 
-            // Both ids are required; a code yielding only one of them is treated as invalid and
-            // reported to the user.
+            // Both ids are required; a code holding no id yields neither, is treated as invalid and
+            // is reported to the user.
             if (!clientId.HasValue || !nodeId.HasValue)
             {
                 AlertDialogFragment fragment =
