@@ -41,8 +41,8 @@ namespace Renlavel.Android.Scanning
             Guid? clientId, nodeId;
             UrlHelper.ExtractIdsFromQrUrl(scanResult.Text, out clientId, out nodeId);
 
-            // Both ids are required; a code yielding only one of them is treated as invalid and
-            // reported to the user.
+            // Both ids are required; a code holding no id yields neither, is treated as invalid and
+            // is reported to the user.
             if (!clientId.HasValue || !nodeId.HasValue)
             {
                 AlertDialogFragment fragment =
@@ -53,13 +53,11 @@ namespace Renlavel.Android.Scanning
                 return null;
 
             }
-            ScanResult result = new ScanResult
+            return new ScanResult
             {
                 ClientId = clientId.Value,
                 NodeId = nodeId.Value
             };
-
-            return result;
         }
     }
 
